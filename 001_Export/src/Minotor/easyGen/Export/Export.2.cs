@@ -5,11 +5,6 @@ using System.Collections;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Xml;
-using DevPower.Net.Ftp;
-using Encryption;
-using Preq;
-using DataSourceManager;
-using Minotor.easyGen.WindowsAPI;
 
 namespace Minotor.easyGen.Export
 {
