@@ -50,8 +50,7 @@ namespace Minotor.easyGen.PlugIns.Actions
 			string filledVarArray = null;
 
 			// Every check is built in temp and appended to controlSource, so temp must be set by
-			// each case. A check text matching no case leaves temp as the previous check's text
-			// (or null on the first pass, which makes Replace throw).
+			// each case; a check text matching no case (an unchecked check box's "False") adds none.
 			foreach (XmlNode subInXmlNode in inXmlNode.SelectNodes("validation/validate")) {
 			switch (subInXmlNode.SelectSingleNode("check").InnerText.ToLower()) {
 				case "unique (not in data source)":
@@ -225,9 +224,9 @@ namespace Minotor.easyGen.PlugIns.Actions
 							patternNum += "$";
 							// In custom formats "#" means one or more digits and "-" means exactly
 							// one. For example "#.--" gives ^[0-9]+.[0-9][0-9]$, and the dot is
-							// left unescaped. The order matters: replacing "-" first would change
-							// the "-" inside the "[0-9]+" written for "#".
-							patternNum = patternNum.Replace("#", "[0-9]+").Replace("-", "[0-9]");
+							// left unescaped. The order matters: replacing "#" first would let the
+							// "-" replacement change the "-" inside the "[0-9]+" written for "#".
+							patternNum = patternNum.Replace("-", "[0-9]").Replace("#", "[0-9]+");
 							break;
 					}
 					string lessOrEquals = "";
@@ -378,6 +377,9 @@ namespace Minotor.easyGen.PlugIns.Actions
 				case "an e-mail address":
 					temp = resourceMgr.GetString("checkEmail");
 					break;
+				default:
+					temp = "";
+					break;
 				}
 				// The type text picks the PHP superglobal, for example post gives $_POST['field'].
 				// For uploads, $_FILES['field']['name'] checks the file name.
@@ -410,9 +412,8 @@ namespace Minotor.easyGen.PlugIns.Actions
 			XmlNode actionFalse = inXmlNode.SelectSingleNode("false");
 			if (actionTrue != null || actionFalse != null) {
 				string ifClause = resourceMgr.GetString("if");
-				// Inside the outer test at least one branch exists, so this condition is never
-				// true and {NOT} is always removed.
-				if (actionTrue == null && actionFalse == null) {
+				// With only a "fails" block the test is negated, so its actions run when validation fails.
+				if (actionTrue == null) {
 					ifClause = ifClause.Replace("{NOT}", "!");
 				} else {
 					ifClause = ifClause.Replace("{NOT}", "");
