@@ -6,7 +6,6 @@ namespace Minotor.easyGen.PlugIns.Actions
     using System.ComponentModel;
     using System.Windows.Forms;
     using System.Xml;
-    using Minotor.easyGen.PlugIns.AdminTools;
 
     public class Action : System.Windows.Forms.Form
     {

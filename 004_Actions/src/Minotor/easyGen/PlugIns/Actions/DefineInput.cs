@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.IO;
 using System.Xml;
 
-using Minotor.easyGen.Support;
 using Minotor.easyGen.LookUpControl;
 
 namespace Minotor.easyGen.PlugIns.Actions
