@@ -20,10 +20,12 @@ namespace Example
 		{
 			if (args.Length < 1)
 			{
-				Console.WriteLine("usage: example.exe export [--page ID] [--offline] [--evaluate] | locations | preview [PAGEID] | wizard PAGEID | edit PAGEID");
+				Console.WriteLine("usage: example.exe [--project FILE] export [--page ID] [--offline] [--evaluate] | locations | preview [PAGEID] | wizard PAGEID | edit PAGEID");
 				return 1;
 			}
-			Preq.ProjectDom.Load("site/project.egproj");
+			// --project FILE loads another project, such as site/asp.egproj (an ASP JScript export).
+			Preq.ProjectDom.Load(args[0] == "--project" ? args[1] : "site/project.egproj");
+			if (args[0] == "--project") args = (string[])new ArrayList(args).GetRange(2, args.Length - 2).ToArray(typeof(string));
 			Preq.PlugInsDom.Load("site/plugins.xml");
 
 			switch (args[0])
@@ -43,6 +45,9 @@ namespace Example
 					locations.ShowDialog();
 					// The designer saves the project with the locations the dialog changed.
 					Preq.Save_ProjectDom();
+					// Disposing it lets go of the Settings dialogs it owned; under Mono their finalizers
+					// would otherwise lay out the finalized owner at exit and crash.
+					locations.Dispose();
 					break;
 				case "preview":
 					Preview preview = new Preview(args.Length > 1 ? int.Parse(args[1]) : 0);

@@ -178,7 +178,6 @@ namespace Minotor.easyGen.Export
 			// 
 			// OK
 			// 
-			this.OK.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.OK.FlatStyle = System.Windows.Forms.FlatStyle.System;
 			this.helpProvider1.SetHelpKeyword(this.OK, "Export Settings");
 			this.helpProvider1.SetHelpNavigator(this.OK, System.Windows.Forms.HelpNavigator.KeywordIndex);
@@ -708,8 +707,8 @@ namespace Minotor.easyGen.Export
 
         private void OK_Click(object sender, System.EventArgs e)
         {
-            // OK already carries DialogResult.OK, so setting None on a failed check is what keeps
-            // the dialog open.
+            // Mono closes a modal form as soon as a button's DialogResult is set, before Click runs,
+            // so OK carries none: the result is set only once the input passes.
             if (CheckInput()) {
                 if (Description.Text.Length < 1) {
                     MessageBox.Show("You must enter a description to identify these export settings!",
@@ -722,6 +721,7 @@ namespace Minotor.easyGen.Export
                 }
 
                 AddExport();
+                this.DialogResult = DialogResult.OK;
             }
             else {
                 this.DialogResult = DialogResult.None;
