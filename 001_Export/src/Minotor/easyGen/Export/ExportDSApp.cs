@@ -152,8 +152,9 @@ namespace Minotor.easyGen.Export
 						if (!Directory.Exists(DSfolder)) 
 							Directory.CreateDirectory(DSfolder);
 
-						if (File.Exists(dsPath)) 
-							File.Copy(dsPath, DSfolder + dsFile, true);
+						// Read without its drive letter: this system has none, so C:\db\a.mdb is \db\a.mdb.
+						if (File.Exists(dsPath.Substring(2))) 
+							File.Copy(dsPath.Substring(2), DSfolder + dsFile, true);
 					}
 					catch(Exception e)
 					{

@@ -12,6 +12,7 @@ using System.IO;
 using System.Web;
 using System.Reflection;
 using HtmlAgilityPack;
+using HtmlDocument = HtmlAgilityPack.HtmlDocument;
 using DevPower;
 using Microsoft.Win32.Security;
 using Minotor;
@@ -949,7 +950,7 @@ namespace Minotor.easyGen.Export
 						if (sourcePath != sourceFolder) {
 							// The subfolder keeps its leading backslash, for example \img, so it
 							// can be appended directly to the destination folder.
-							subFolder = sourcePath.Substring(sourcePath.LastIndexOf("\\"));
+							subFolder = "\\" + Path.GetFileName(sourcePath);
 						} else {
 							subFolder = "";
 						}
@@ -965,7 +966,7 @@ namespace Minotor.easyGen.Export
 								Directory.CreateDirectory(destFolder + subFolder);
 							}
 							foreach (string file in Directory.GetFiles(sourcePath)) {
-								string fileName = file.Substring(file.LastIndexOf("\\"));
+								string fileName = "\\" + Path.GetFileName(file);
 								message = "Copying file '" + fileName.Replace("\\", "") + "'.";
 								this.m_form.Invoke(this.m_form.m_DelegateAddString, new object[] { message, Brushes.Black });
 								File.Copy(file, destFolder + subFolder + fileName, true);
@@ -1093,7 +1094,7 @@ namespace Minotor.easyGen.Export
 							try {
 								string subFolder;
 								if (folder != sourceFolder) {
-									subFolder = folder.Substring(folder.LastIndexOf("\\")).Replace("\\", "");
+									subFolder = Path.GetFileName(folder);
 									if (subFolder == "ds") {
 										setPermissions = true;
 									}
@@ -1110,7 +1111,7 @@ namespace Minotor.easyGen.Export
 									dwFtp.CD = subFolder;
 								}
 								foreach (string file in Directory.GetFiles(folder)) {
-									string fileName = file.Substring(file.LastIndexOf("\\"));
+									string fileName = "\\" + Path.GetFileName(file);
 									message = "Uploading file '" + fileName.Replace("\\", "") + "'.";
 									this.m_form.Invoke(this.m_form.m_DelegateAddString, new object[] { message, Brushes.Black });
 									dwFtp.PutFile(file);
