@@ -251,13 +251,11 @@ namespace SourceGrid
 		{
 			base.OnMouseDown(e);
 			Focus();
-			int y = AutoScrollPosition.Y;
 			for (int r = 0; r < heights.Length; r++)
 			{
-				int x = AutoScrollPosition.X;
 				for (int c = 0; c < widths.Length; c++)
 				{
-					if (cells[r, c] != null && new Rectangle(x, y, widths[c], heights[r]).Contains(e.X, e.Y))
+					if (cells[r, c] != null && CellBounds(r, c).Contains(e.X, e.Y))
 					{
 						Cell cell = cells[r, c];
 						SetFocusCell(cell);
@@ -268,9 +266,7 @@ namespace SourceGrid
 						}
 						return;
 					}
-					x += widths[c];
 				}
-				y += heights[r];
 			}
 		}
 
