@@ -187,38 +187,38 @@ namespace Tests
 					Button(form, "btnAdd").PerformClick();
 					break;
 				case "edit":
-					((ListBox)Field(form, "lstInputs")).SelectedItem = arg;
+					((ListBox)Sample.Field(form, "lstInputs")).SelectedItem = arg;
 					Button(form, "btnEdit").PerformClick();
 					break;
 				case "field":
-					((ListBox)Field(form, "lstFormInputs")).SelectedItem = arg;
+					((ListBox)Sample.Field(form, "lstFormInputs")).SelectedItem = arg;
 					break;
 				case "check":
-					((ComboBox)Field(form, "cboType")).Text = arg;
+					((ComboBox)Sample.Field(form, "cboType")).Text = arg;
 					break;
 				case "bounds":
-					((CheckBox)Field(form, "chkGreaterThan")).Checked = true;
-					((NumericUpDown)Field(form, "numGreaterThan")).Value = decimal.Parse(arg.Split(' ')[0]);
-					((CheckBox)Field(form, "chkLessThan")).Checked = true;
-					((NumericUpDown)Field(form, "numLessThan")).Value = decimal.Parse(arg.Split(' ')[1]);
+					((CheckBox)Sample.Field(form, "chkGreaterThan")).Checked = true;
+					((NumericUpDown)Sample.Field(form, "numGreaterThan")).Value = decimal.Parse(arg.Split(' ')[0]);
+					((CheckBox)Sample.Field(form, "chkLessThan")).Checked = true;
+					((NumericUpDown)Sample.Field(form, "numLessThan")).Value = decimal.Parse(arg.Split(' ')[1]);
 					break;
 				case "same":
 					// The look-up control: the source box, then the field of the page's POST form.
-					Control lookUp = (Control)Field(form, "lookUp1");
+					Control lookUp = (Control)Sample.Field(form, "lookUp1");
 					lookUp.Controls[1].Text = "POST";
 					lookUp.Controls[0].Text = arg;
 					break;
 				case "message":
-					((TextBox)(Field(form, "txtError") == null? Field(form, "txtPageErrors"): Field(form, "txtError"))).Text = arg;
+					((TextBox)(Sample.Field(form, "txtError") == null? Sample.Field(form, "txtPageErrors"): Sample.Field(form, "txtError"))).Text = arg;
 					break;
 				case "next":
 				case "back":
 				case "finish":
-					Button(Field(form, "wizardControl1"), verb == "finish"? "FinishButton": verb == "next"? "NextButton": "BackButton").PerformClick();
+					Button(Sample.Field(form, "wizardControl1"), verb == "finish"? "FinishButton": verb == "next"? "NextButton": "BackButton").PerformClick();
 					break;
 				case "nexton":
 				case "nextoff":
-					if (Button(Field(form, "wizardControl1"), "NextButton").Enabled != (verb == "nexton")) errors.Add(step + " at " + next);
+					if (Button(Sample.Field(form, "wizardControl1"), "NextButton").Enabled != (verb == "nexton")) errors.Add(step + " at " + next);
 					break;
 				case "title":
 					if (form.Text != arg) errors.Add(step + ": " + form.Text);
@@ -229,15 +229,9 @@ namespace Tests
 			}
 		}
 
-		static object Field(object o, string name)
-		{
-			FieldInfo field = o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
-			return (field == null)? null: field.GetValue(o);
-		}
-
 		static Button Button(object o, string name)
 		{
-			object button = Field(o, name);
+			object button = Sample.Field(o, name);
 			return (Button)(button != null? button: o.GetType().GetProperty(name).GetValue(o, null));
 		}
 	}

@@ -30,11 +30,6 @@ namespace Tests
 			if (Directory.Exists(Path.GetTempPath() + "/easyGenExport")) Directory.Delete(Path.GetTempPath() + "/easyGenExport", true);
 		}
 
-		static object Field(object o, string name)
-		{
-			return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-		}
-
 		static DialogResult Run(ArrayList pages, bool linked, bool hyperlinks)
 		{
 			Progress progress = new Progress();
@@ -128,7 +123,7 @@ namespace Tests
 			Assert.False((bool)generate.Invoke(exporter, new object[] { "3" }));
 			Assert.True((bool)generate.Invoke(exporter, new object[] { "2" }));
 
-			object[] lines = new ArrayList(((ListBox)Field(progress, "lstDetails")).Items).ToArray();
+			object[] lines = new ArrayList(((ListBox)Sample.Field(progress, "lstDetails")).Items).ToArray();
 			Assert.Contains("ERROR on page 'products': -", lines);
 			Assert.Contains("The html file 'site/html/products.html' can not be found!", lines);
 			Assert.Contains("Generating 'contact' source.", lines);
@@ -153,11 +148,11 @@ namespace Tests
 			export.Show();
 			Application.DoEvents();
 
-			Label status = (Label)Field(export, "lblStatus");
-			Button ok = (Button)Field(export, "btnOK");
+			Label status = (Label)Sample.Field(export, "lblStatus");
+			Button ok = (Button)Sample.Field(export, "btnOK");
 			Assert.Equal("You are not currently connected to the Internet", status.Text);
 			Assert.False(ok.Enabled);
-			((ComboBox)Field(export, "cboDestination")).SelectedItem = "Local folder";
+			((ComboBox)Sample.Field(export, "cboDestination")).SelectedItem = "Local folder";
 			Assert.Equal("Export directory cannot be found one will be created", status.Text);
 			Assert.True(ok.Enabled);
 			export.Close();
@@ -172,20 +167,20 @@ namespace Tests
 			export.Show();
 			Application.DoEvents();
 
-			GroupBox destination = (GroupBox)Field(export, "grpDestination");
-			GroupBox range = (GroupBox)Field(export, "grpRange");
+			GroupBox destination = (GroupBox)Sample.Field(export, "grpDestination");
+			GroupBox range = (GroupBox)Sample.Field(export, "grpRange");
 			Assert.False(destination.Enabled);
 			Assert.False(range.Enabled);
 			Assert.Equal("Destination (Disabled while evaluating)", destination.Text);
 			Assert.Equal("Range (Disabled)", range.Text);
 
 			// Options stay open while evaluating; the live database is left alone here.
-			((CheckBox)Field(export, "chkDatabase")).Checked = false;
+			((CheckBox)Sample.Field(export, "chkDatabase")).Checked = false;
 			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
 			timer.Interval = 200;
 			timer.Tick += new EventHandler(CloseFinishedProgress);
 			timer.Start();
-			((Button)Field(export, "btnOK")).PerformClick();
+			((Button)Sample.Field(export, "btnOK")).PerformClick();
 			timer.Stop();
 
 			Assert.True(File.Exists(Path.Combine(Out, "contact.php")));
@@ -201,7 +196,7 @@ namespace Tests
 		{
 			foreach (Form form in Application.OpenForms)
 			{
-				Button button = form is Progress ? (Button)Field(form, "btnCancel") : null;
+				Button button = form is Progress ? (Button)Sample.Field(form, "btnCancel") : null;
 				if (button != null && button.Text == "Close")
 				{
 					button.PerformClick();

@@ -19,11 +19,6 @@ namespace Tests
 		static ArrayList boxes = new ArrayList();
 		static DialogResult answer;
 
-		static object Field(object form, string name)
-		{
-			return form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
-		}
-
 		static void Click(object form, string handler)
 		{
 			form.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
@@ -56,12 +51,12 @@ namespace Tests
 
 		static SourceGrid.Grid Grid(object form)
 		{
-			return (SourceGrid.Grid)Field(form, "grid1");
+			return (SourceGrid.Grid)Sample.Field(form, "grid1");
 		}
 
 		static void Set(object form, string name, string text)
 		{
-			((Control)Field(form, name)).Text = text;
+			((Control)Sample.Field(form, name)).Text = text;
 		}
 
 		static XmlNode Export(string exid)
@@ -98,14 +93,14 @@ namespace Tests
 			Sample.Load();
 			Settings form = new Settings();
 			form.ID = "1";
-			Assert.Equal("Local folder", ((Control)Field(form, "Description")).Text);
+			Assert.Equal("Local folder", ((Control)Sample.Field(form, "Description")).Text);
 			Assert.Equal("shop_live", Grid(form)[1, 1].Value);
-			((TabControl)Field(form, "tabControlAdv1")).SelectedIndex = 1;
+			((TabControl)Sample.Field(form, "tabControlAdv1")).SelectedIndex = 1;
 			Set(form, "Host", "127.0.0.1");
 			Set(form, "Port", "2121");
 			Set(form, "Username", "egftp");
 			Set(form, "Password", "secret");
-			((CheckBox)Field(form, "Passive")).Checked = true;
+			((CheckBox)Sample.Field(form, "Passive")).Checked = true;
 			Grid(form)[1, 1].Value = "{Don't Export}";
 			Grid(form)[2, 1].Value = "shop";
 			Click(form, "OK_Click");
@@ -143,7 +138,7 @@ namespace Tests
 			Assert.Equal("Missing description", boxes[0]);
 
 			Set(form, "Description", "Staging");
-			((TabControl)Field(form, "tabControlAdv1")).SelectedIndex = 1;
+			((TabControl)Sample.Field(form, "tabControlAdv1")).SelectedIndex = 1;
 			Set(form, "Host", "127.0.0.1");
 			Set(form, "Port", "2121");
 			Set(form, "Username", "egftp");
@@ -162,11 +157,11 @@ namespace Tests
 			SourceGrid.Grid grid = Grid(form);
 			grid.SetFocusCell(grid[2, 1]);
 			Assert.Same(grid[2, 0], grid.FocusCell);
-			Assert.True(((Button)Field(form, "btnRemove")).Enabled);
+			Assert.True(((Button)Sample.Field(form, "btnRemove")).Enabled);
 			Click(form, "btnDefault_Click");
 			Assert.Equal("2", Preq.ProjectDom.SelectSingleNode("/project/exports/default").InnerText);
 			Assert.Equal("Default", grid[2, 1].Value);
-			Assert.False(((Button)Field(form, "btnDefault")).Enabled);
+			Assert.False(((Button)Sample.Field(form, "btnDefault")).Enabled);
 
 			grid.SetFocusCell(grid[2, 0]);
 			ClickAnswering(form, "btnRemove_Click", DialogResult.No);
@@ -195,7 +190,7 @@ namespace Tests
 			Set(form, "txtFile", "site/ds/imported.eds");
 			ClickAnswering(form, "btnImport_Click", DialogResult.OK);
 			Assert.Empty(boxes);
-			((ListBox)Field(form, "lstSources")).SelectedIndex = 1;
+			((ListBox)Sample.Field(form, "lstSources")).SelectedIndex = 1;
 			Click(form, "btnRemove_Click");
 			Click(form, "OK_Click");
 

@@ -36,6 +36,15 @@ namespace Tests
 			return Root;
 		}
 
+		/// <summary>
+		/// A private field of a form, such as one of its controls; null when it has none.
+		/// </summary>
+		public static object Field(object o, string name)
+		{
+			System.Reflection.FieldInfo field = o.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+			return (field == null)? null: field.GetValue(o);
+		}
+
 		static void Copy(string from, string to)
 		{
 			Directory.CreateDirectory(to);
