@@ -45,8 +45,6 @@ namespace Example
 					locations.ShowDialog();
 					// The designer saves the project with the locations the dialog changed.
 					Preq.Save_ProjectDom();
-					// Disposing it lets go of the Settings dialogs it owned; under Mono their finalizers
-					// would otherwise lay out the finalized owner at exit and crash.
 					locations.Dispose();
 					break;
 				case "preview":

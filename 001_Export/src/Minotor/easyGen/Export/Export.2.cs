@@ -312,6 +312,7 @@ namespace Minotor.easyGen.Export
 			{
 				BuildExportLocationsList();
 			}
+			form.Dispose();
 		}
 
 		private void grid1_CellFocusChange(object sender, SourceGrid.CellEventArgs e)
@@ -348,6 +349,7 @@ namespace Minotor.easyGen.Export
 				{
 					BuildExportLocationsList();
 				}
+				form.Dispose();
 			}
 		}
 
