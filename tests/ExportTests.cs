@@ -96,7 +96,7 @@ namespace Tests
 			Assert.Equal(3, Export.SelectPages("modified", "1", 0).Count);
 
 			XmlNode date = Preq.ProjectDom.CreateElement("date");
-			date.InnerText = DateTime.Now.ToString("u");
+			date.InnerText = DateTime.UtcNow.ToString("u");
 			Preq.ProjectDom.SelectSingleNode("/project/exports/export[@exid='1']").AppendChild(date);
 			File.SetLastWriteTime("site/pages/home.egp", DateTime.Now.AddHours(-1));
 			File.SetLastWriteTime("site/pages/contact.egp", DateTime.Now.AddHours(1));
@@ -187,6 +187,58 @@ namespace Tests
 			XmlDocument saved = new XmlDocument();
 			saved.Load("site/project.egproj");
 			Assert.NotNull(saved.SelectSingleNode("/project/exports/export[@exid='1']/date"));
+		}
+
+		[Fact]
+		public void ExportDateIsStoredAsUniversalTime()
+		{
+			Load();
+			Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+			TimeZoneInfo.ClearCachedData();
+			try
+			{
+				Export export = new Export();
+				export.Show();
+				Application.DoEvents();
+				((CheckBox)Sample.Field(export, "chkDatabase")).Checked = false;
+				System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+				timer.Interval = 200;
+				timer.Tick += new EventHandler(CloseFinishedProgress);
+				timer.Start();
+				((Button)Sample.Field(export, "btnOK")).PerformClick();
+				timer.Stop();
+
+				string date = Preq.ProjectDom.SelectSingleNode("/project/exports/export[@exid='1']/date").InnerText;
+				Assert.True(Math.Abs((DateTime.Parse(date) - DateTime.Now).TotalMinutes) < 5, date);
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("TZ", null);
+				TimeZoneInfo.ClearCachedData();
+			}
+		}
+
+		[Fact]
+		public void ChosenDestinationGivesItsOwnModifiedPagesAndFiles()
+		{
+			Load();
+			XmlNode ftp = Preq.ProjectDom.SelectSingleNode("/project/exports/export[@exid='2']");
+			ftp.SelectSingleNode("name").InnerText = "Bob's server";
+			XmlNode date = Preq.ProjectDom.CreateElement("date");
+			date.InnerText = DateTime.UtcNow.AddHours(1).ToString("u");
+			ftp.AppendChild(date);
+			Export export = new Export();
+			export.IsConnected = false;
+			export.Show();
+			Application.DoEvents();
+			Assert.Equal(3, ((ArrayList)Sample.Field(export, "exportPages")).Count);
+			Assert.True(((CheckBox)Sample.Field(export, "chkLinked")).Checked);
+
+			((ComboBox)Sample.Field(export, "cboDestination")).SelectedItem = "Bob's server";
+			Assert.Equal("You are not currently connected to the Internet", ((Label)Sample.Field(export, "lblStatus")).Text);
+			Assert.Empty((ArrayList)Sample.Field(export, "exportPages"));
+			Assert.False(((CheckBox)Sample.Field(export, "chkLinked")).Checked);
+			export.Close();
 		}
 
 		/// <summary>

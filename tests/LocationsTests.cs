@@ -174,6 +174,12 @@ namespace Tests
 			Assert.Null(saved.SelectSingleNode("/project/exports/export[@exid='2']"));
 			Assert.Equal("1", saved.SelectSingleNode("/project/exports/default").InnerText);
 			Assert.Equal(2, grid.Rows);
+
+			// With the last one gone, a click on the header selects nothing.
+			grid.SetFocusCell(grid[1, 0]);
+			ClickAnswering(form, "btnRemove_Click", DialogResult.Yes);
+			grid.SetFocusCell(grid[0, 0]);
+			Assert.False(((Button)Sample.Field(form, "btnRemove")).Enabled);
 			form.Dispose();
 		}
 

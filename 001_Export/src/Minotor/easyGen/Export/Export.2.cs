@@ -320,9 +320,10 @@ namespace Minotor.easyGen.Export
 			if (grid1.FocusCell != null)
 			{
 				// Focus is kept on a data row and in column 0. A click on the header moves it to
-				// the first data row.
+				// the first data row; with no data rows nothing is selected.
 				if (grid1.FocusCell.Row < 1)
 				{
+					if (grid1.Rows < 2) return;
 					grid1.SetFocusCell(grid1[1,0]);
 				}
 
@@ -481,8 +482,8 @@ namespace Minotor.easyGen.Export
                         Preq.ProjectDom.SelectSingleNode(@"/project/exports/export[@exid='" + Preq.ProjectDom.SelectSingleNode(@"/project/preview/location").InnerText + "']").AppendChild(expNode);
                     }
 
-                    // The "u" format gives a sortable timestamp such as "2000-01-31 14:05:00Z".
-                    expNode.InnerText = DateTime.Now.ToString(@"u");
+                    // The "u" format gives a universal sortable timestamp such as "2000-01-31 14:05:00Z".
+                    expNode.InnerText = DateTime.UtcNow.ToString(@"u");
                     Preq.Save_ProjectDom();
 
                     Complete = true;
@@ -492,6 +493,7 @@ namespace Minotor.easyGen.Export
                     // A cancelled or failed export leaves the stored date unchanged.
                     Complete = false;
                 }
+                export.Dispose();
             }
             else
             {

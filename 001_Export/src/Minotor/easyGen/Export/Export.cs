@@ -610,8 +610,8 @@ namespace Minotor.easyGen.Export
 			this.Cursor = Cursors.WaitCursor;
 			this.lblStatus.Text = "Please wait...";
 			// A path element marks a folder destination. Without one, the destination is treated
-			// as FTP. The lookup is by name, not exid.
-			XmlNode xmlNode = Preq.ProjectDom.SelectSingleNode("/project/exports/export[name='"+this.cboDestination.SelectedItem.ToString()+"']/path");
+			// as FTP. The chosen name is looked up by its exid.
+			XmlNode xmlNode = Preq.ProjectDom.SelectSingleNode("/project/exports/export[@exid='"+this.exportLocations[this.cboDestination.Text].ToString()+"']/path");
 			if (xmlNode != null)
 			{
 				if (Directory.Exists(xmlNode.InnerText))
@@ -636,13 +636,13 @@ namespace Minotor.easyGen.Export
 					//
 					try
 					{
-						string server = Preq.ProjectDom.SelectSingleNode("/project/exports/export[name='"+this.cboDestination.SelectedItem.ToString()+"']/server").InnerText;
-						string username = Preq.ProjectDom.SelectSingleNode("/project/exports/export[name='"+this.cboDestination.SelectedItem.ToString()+"']/username").InnerText;
-						string password = Encryption.Decrypt(Preq.ProjectDom.SelectSingleNode("/project/exports/export[name='"+this.cboDestination.SelectedItem.ToString()+"']/password").InnerText);
-						int port = int.Parse(Preq.ProjectDom.SelectSingleNode("/project/exports/export[name='"+this.cboDestination.SelectedItem.ToString()+"']/port").InnerText);
+						string server = Preq.ProjectDom.SelectSingleNode("/project/exports/export[@exid='"+this.exportLocations[this.cboDestination.Text].ToString()+"']/server").InnerText;
+						string username = Preq.ProjectDom.SelectSingleNode("/project/exports/export[@exid='"+this.exportLocations[this.cboDestination.Text].ToString()+"']/username").InnerText;
+						string password = Encryption.Decrypt(Preq.ProjectDom.SelectSingleNode("/project/exports/export[@exid='"+this.exportLocations[this.cboDestination.Text].ToString()+"']/password").InnerText);
+						int port = int.Parse(Preq.ProjectDom.SelectSingleNode("/project/exports/export[@exid='"+this.exportLocations[this.cboDestination.Text].ToString()+"']/port").InnerText);
 						// Passive mode depends only on whether the element exists, not on its
 						// text.
-						bool passive = (Preq.ProjectDom.SelectSingleNode("/project/exports/export[name='"+this.cboDestination.SelectedItem.ToString()+"']/passive")!=null);
+						bool passive = (Preq.ProjectDom.SelectSingleNode("/project/exports/export[@exid='"+this.exportLocations[this.cboDestination.Text].ToString()+"']/passive")!=null);
 						//
 						ftp.Connect(server, username, password, port, passive);
 						this.lblStatus.Text = "Ready";
@@ -768,11 +768,15 @@ namespace Minotor.easyGen.Export
 			{
 				this.BuildExportLocations();
 			}
+			lForm.Dispose();
 		}
 
 		private void cboDestination_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
 			this.CheckConnection();
+			// The pages and linked files follow the chosen destination's last export date.
+			this.chkLinked.Checked = CheckExternalFiles(exportLocations[this.cboDestination.Text].ToString());
+			this.rdoSelection_CheckedChanged(null, null);
 			//
 			this.chkDatabase.Checked = false;
 			string source;
@@ -818,8 +822,8 @@ namespace Minotor.easyGen.Export
 					Preq.ProjectDom.SelectSingleNode("/project/exports/export[@exid='"+exportLocations[this.cboDestination.Text].ToString()+"']").AppendChild(dNode);
 				}
 				// The "u" format is a universal sortable date, which DateTime.Parse reads back in
-				// the checks above.
-				dNode.InnerText = DateTime.Now.ToString("u");
+				// the checks above, so the time written is the universal one.
+				dNode.InnerText = DateTime.UtcNow.ToString("u");
 				Preq.Save_ProjectDom();
 				//
 				btnCancel_Click(null, null);
@@ -828,6 +832,7 @@ namespace Minotor.easyGen.Export
 			{
 				this.Show();
 			}
+			pForm.Dispose();
 		}
 
 		private void chkLinked_CheckedChanged(object sender, System.EventArgs e)

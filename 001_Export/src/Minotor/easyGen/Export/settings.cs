@@ -496,7 +496,7 @@ namespace Minotor.easyGen.Export
 				"If necessary, you can modify the port number. You can obtain more information from your Internet Service Provider.\r\n");
 			this.Port.Location = new System.Drawing.Point(336, 48);
 			this.Port.MaxValue = new System.Decimal(new int[] {
-																  99,
+																  65535,
 																  0,
 																  0,
 																  0});
