@@ -204,5 +204,42 @@ namespace Tests
 				}
 			}
 		}
+
+		[Fact]
+		public void MissingDataSourcePlugInIsReportedAndExportFinishes()
+		{
+			Load();
+			Preq.PlugInsDom.GetElementById("mysql").Attributes["dll"].Value = "bin/no-such-plugin.dll";
+			Progress progress = new Progress();
+			IntPtr handle = progress.Handle;
+			Exporter exporter = new Exporter(new ManualResetEvent(false), new ManualResetEvent(false), progress, new ArrayList(new string[] { "1" }), "1", true, false, false);
+			// Run is called on this thread, so that what it throws fails this test, not the runner.
+			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+			timer.Interval = 200;
+			timer.Tick += new EventHandler(CloseErrorBox);
+			timer.Start();
+			exporter.Run();
+			timer.Stop();
+
+			object[] lines = new ArrayList(((ListBox)Sample.Field(progress, "lstDetails")).Items).ToArray();
+			Assert.StartsWith("ERROR: ", (string)lines[Array.IndexOf(lines, "Exporting data source 'shop'.") + 1]);
+			Assert.Contains("Export completed but with errors!", lines);
+			Assert.True((bool)Sample.Field(progress, "finished"));
+			Assert.True(File.Exists(Path.Combine(Out, "home.php")));
+		}
+
+		/// <summary>
+		/// Answers the "completed but with errors" box that Exporter.Run shows.
+		/// </summary>
+		static void CloseErrorBox(object sender, EventArgs e)
+		{
+			foreach (Form form in Application.OpenForms)
+			{
+				if (form.Text == "Error log generated")
+				{
+					form.BeginInvoke(new MethodInvoker(form.Close));
+				}
+			}
+		}
 	}
 }

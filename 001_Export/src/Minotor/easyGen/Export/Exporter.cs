@@ -749,11 +749,21 @@ namespace Minotor.easyGen.Export
 			string message = "Exporting data source '" + name + "'.";
 			this.m_form.Invoke(this.m_form.m_DelegateAddString, new object[] { message, Brushes.Black });
 
-			Assembly dllasm = Assembly.LoadFrom(dll);
-			Type dtype = dllasm.GetType("Minotor.easyGen.PlugIns.DataSources.Tools");
-			object objDll = Activator.CreateInstance(dtype);
-			object[] param = new object[] { filename, connection };
-			object retval = dtype.InvokeMember("Export", BindingFlags.InvokeMethod, null, objDll, param);
+			object retval;
+			try {
+				Assembly dllasm = Assembly.LoadFrom(dll);
+				Type dtype = dllasm.GetType("Minotor.easyGen.PlugIns.DataSources.Tools");
+				object objDll = Activator.CreateInstance(dtype);
+				object[] param = new object[] { filename, connection };
+				retval = dtype.InvokeMember("Export", BindingFlags.InvokeMethod, null, objDll, param);
+			} catch (Exception ex) {
+				// A plug-in that cannot be loaded or that throws is shown as the error, with the
+				// plug-in's own message rather than the reflection wrapper's.
+				if (ex is TargetInvocationException) {
+					ex = ex.InnerException;
+				}
+				retval = ex.Message;
+			}
 
 			// The bar moves only on success, so after a failure it stays short of the maximum set
 			// in Run.
