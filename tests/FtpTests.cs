@@ -115,5 +115,30 @@ namespace Tests
 			Assert.Contains("\nChanging directory '/no-such-folder'.\nERROR: Cannot change to distant path.  Please check that the directory exists on your server and try again!\n", lines);
 			Assert.DoesNotContain("\nDone!\n", lines);
 		}
+
+		[Fact]
+		public void RelativeDistantPathUploadsIntoIt()
+		{
+			Sample.Load();
+			string folder = "t" + Guid.NewGuid().ToString("N");
+			Ftp ftp = Connect();
+			ftp.MkDir(folder);
+			string lines = Export(folder, null);
+			Assert.StartsWith("Export Complete!\n", lines);
+			ftp.CD = folder;
+			Assert.Contains("home.php File", Names(ftp));
+			ftp.Disconnect();
+		}
+
+		/// <summary>
+		/// The names and kinds of the current remote folder, sorted by name.
+		/// </summary>
+		static string Names(Ftp ftp)
+		{
+			ArrayList names = new ArrayList();
+			foreach (Ftp.ListItem item in ftp.List()) names.Add(item.Name + " " + item.ItemType);
+			names.Sort();
+			return String.Join(" ", (string[])names.ToArray(typeof(string)));
+		}
 	}
 }

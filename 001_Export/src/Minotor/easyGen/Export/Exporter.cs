@@ -1076,9 +1076,9 @@ namespace Minotor.easyGen.Export
 						this.m_form.Invoke(this.m_form.m_DelegateAddString, new object[] { message, Brushes.DarkBlue });
 						dwFtp.CD = distant_path;
 						// The change is checked by comparing lower-cased paths that both end in a
-						// slash. The requested path must end with the path the server reports, so
-						// a relative request such as site/ matches a current path such as site/
-						// but not one such as /other/.
+						// slash. The path the server reports must end with the requested path, so
+						// a relative request such as site/ matches a current path such as
+						// /www/site/ but not one such as /other/.
 						string distantPathChange = distant_path.ToLower();
 						string distantPathCurrent = dwFtp.CD.ToLower();
 						if (!distantPathChange.EndsWith("/")) {
@@ -1087,7 +1087,7 @@ namespace Minotor.easyGen.Export
 						if (!distantPathCurrent.EndsWith("/")) {
 							distantPathCurrent = distantPathCurrent + "/";
 						}
-						if (!distantPathChange.EndsWith(distantPathCurrent)) {
+						if (!distantPathCurrent.EndsWith(distantPathChange)) {
 							throw new Exception("Cannot change to distant path.  Please check that the directory exists on your server and try again!");
 						}
 						// The remote folder is listed only once. A subfolder is created only when
