@@ -130,6 +130,31 @@ namespace Tests
 			ftp.Disconnect();
 		}
 
+		[Fact]
+		public void FailedUploadInSubfolderLeavesNextFoldersInPlace()
+		{
+			Sample.Load();
+			string folder = "/t" + Guid.NewGuid().ToString("N");
+			Ftp ftp = Connect();
+			ftp.MkDir(folder);
+			// A folder standing where one file of each subfolder goes makes that upload fail.
+			string[] blocked = new string[] { "img/logo.png", "js/menu.js", "lnk/style.css", "ext/price-list.txt" };
+			foreach (string path in blocked)
+			{
+				ftp.MkDir(folder + "/" + path.Substring(0, path.IndexOf('/')));
+				ftp.MkDir(folder + "/" + path);
+			}
+			string lines = Export(folder, null);
+			Assert.StartsWith("Export completed but with errors!\n", lines);
+			string[] expected = new string[] { "back.png File logo.png Folder", "menu.js Folder", "style.css Folder", "price-list.txt Folder" };
+			for (int i = 0; i < blocked.Length; i++)
+			{
+				ftp.CD = folder + "/" + blocked[i].Substring(0, blocked[i].IndexOf('/'));
+				Assert.Equal(expected[i], Names(ftp));
+			}
+			ftp.Disconnect();
+		}
+
 		/// <summary>
 		/// The names and kinds of the current remote folder, sorted by name.
 		/// </summary>

@@ -1080,7 +1080,8 @@ namespace Minotor.easyGen.Export
 						// a relative request such as site/ matches a current path such as
 						// /www/site/ but not one such as /other/.
 						string distantPathChange = distant_path.ToLower();
-						string distantPathCurrent = dwFtp.CD.ToLower();
+						string distantPathHome = dwFtp.CD;
+						string distantPathCurrent = distantPathHome.ToLower();
 						if (!distantPathChange.EndsWith("/")) {
 							distantPathChange = distantPathChange + "/";
 						}
@@ -1116,8 +1117,8 @@ namespace Minotor.easyGen.Export
 									message = "Changing directory '" + (subFolder) + "'.";
 									this.m_form.Invoke(this.m_form.m_DelegateAddString, new object[] { message, Brushes.DarkBlue });
 									// Each subfolder is entered and then left with .. after its
-									// files, so every folder is uploaded relative to the distant
-									// path.
+									// files, or for the distant path when one fails, so every
+									// folder is uploaded relative to the distant path.
 									dwFtp.CD = subFolder;
 								}
 								foreach (string file in Directory.GetFiles(folder)) {
@@ -1138,6 +1139,7 @@ namespace Minotor.easyGen.Export
 								this.m_form.Invoke(this.m_form.m_DelegateAddString, new object[] { message, Brushes.Red });
 								this.LogError(ex, "Upload files error");
 								this.errors = true;
+								dwFtp.CD = distantPathHome;
 							}
 						}
 
