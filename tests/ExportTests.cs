@@ -228,6 +228,20 @@ namespace Tests
 			Assert.True(File.Exists(Path.Combine(Out, "home.php")));
 		}
 
+		[Fact]
+		public void UnresolvedDataSourceMappingIsReported()
+		{
+			Load();
+			File.Delete("site/ds/shop.eds");
+			Progress progress = new Progress();
+			IntPtr handle = progress.Handle;
+			Exporter exporter = new Exporter(new ManualResetEvent(false), new ManualResetEvent(false), progress, null, "1", true, false, false);
+
+			object[] lines = new ArrayList(((ListBox)Sample.Field(progress, "lstDetails")).Items).ToArray();
+			Assert.Contains("There has been an error reading a data source mapping!", lines);
+			Assert.True((bool)Sample.Field(exporter, "errors"));
+		}
+
 		/// <summary>
 		/// Answers the "completed but with errors" box that Exporter.Run shows.
 		/// </summary>

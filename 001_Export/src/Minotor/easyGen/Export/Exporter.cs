@@ -104,7 +104,18 @@ namespace Minotor.easyGen.Export
 					conn = new string[] { lds_local, lds, lds_file, lds_path };
 					this.datasourcedll.Add(conn);
 				}
-				catch {
+				catch (Exception ex) {
+					// A mapping whose data source file or plug-in cannot be found is left out.
+					// When data sources are exported, that one is then not updated, so this is
+					// reported as an error.
+					if (this.ExportDatabase) {
+						string message = "There has been an error reading a data source mapping!";
+						this.m_form.Invoke(this.m_form.m_DelegateAddString, new object[] { message, Brushes.Red });
+						message = "ERROR: " + ex.Message;
+						this.m_form.Invoke(this.m_form.m_DelegateAddString, new object[] { message, Brushes.Red });
+						this.LogError(ex, "Data source mapping error");
+						this.errors = true;
+					}
 				}
 			}
 
