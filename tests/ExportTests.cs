@@ -242,6 +242,18 @@ namespace Tests
 			Assert.True((bool)Sample.Field(exporter, "errors"));
 		}
 
+		[Fact]
+		public void AccentedTextKeepsTheBytesOfThePageCharset()
+		{
+			Load();
+			File.WriteAllText("site/html/home.html", "<html><head><meta http-equiv=\"Content-Type\" content=\"text/html; charset=iso-8859-1\"></head><body>Caf\u00e9 cr\u00e8me</body></html>", System.Text.Encoding.GetEncoding("iso-8859-1"));
+			File.WriteAllText("site/html/products.html", "<html><head><meta charset=\"utf-8\"></head><body>Caf\u00e9 cr\u00e8me</body></html>", new System.Text.UTF8Encoding(false));
+			Assert.Equal(DialogResult.OK, Run(Export.SelectPages("all", "1", 0), false, false));
+
+			Assert.Equal(File.ReadAllBytes("site/html/home.html"), File.ReadAllBytes(Path.Combine(Out, "home.php")));
+			Assert.Equal(File.ReadAllBytes("site/html/products.html"), File.ReadAllBytes(Path.Combine(Out, "products.php")));
+		}
+
 		/// <summary>
 		/// Answers the "completed but with errors" box that Exporter.Run shows.
 		/// </summary>

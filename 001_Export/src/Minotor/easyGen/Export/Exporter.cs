@@ -813,6 +813,11 @@ namespace Minotor.easyGen.Export
 
 				HtmlDocument htmlDom = new HtmlDocument();
 				htmlDom.Load(source, true);
+				// A page that declares a charset other than the one it was read in is read again
+				// in its declared charset, so that its text is decoded as a browser would.
+				if (htmlDom.DeclaredEncoding != null && htmlDom.DeclaredEncoding.CodePage != htmlDom.StreamEncoding.CodePage) {
+					htmlDom.Load(source, htmlDom.DeclaredEncoding, true);
+				}
 				// This waits until the parser has set the document root before the checks below
 				// use it.
 				while (htmlDom.DocumentNode == null) {
@@ -875,9 +880,13 @@ namespace Minotor.easyGen.Export
 				// only in case would write to the same file, and the later one overwrites the
 				// earlier.
 				string serverfile = path + "\\" + page.ToLower() + "." + this.serverExt;
-				// The page is saved in ASCII, so any non-ASCII characters left in the document
-				// cannot be written as they are.
-				htmlDom.Save(serverfile, System.Text.Encoding.ASCII);
+				// The page is saved in its declared charset, or else in the one it was read in,
+				// without a byte order mark, which would come before the server code at the top.
+				System.Text.Encoding encoding = htmlDom.Encoding;
+				if (encoding.CodePage == System.Text.Encoding.UTF8.CodePage) {
+					encoding = new System.Text.UTF8Encoding(false);
+				}
+				htmlDom.Save(serverfile, encoding);
 				this.m_form.Invoke(this.m_form.m_DelegateProgressIncrease, null);
 
 				pageDom = null;
