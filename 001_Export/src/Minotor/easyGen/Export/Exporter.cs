@@ -1083,9 +1083,9 @@ namespace Minotor.easyGen.Export
 					message = "Connecting...";
 					this.m_form.Invoke(this.m_form.m_DelegateAddString, new object[] { message, Brushes.DarkBlue });
 
+					DevPower.Net.Ftp dwFtp = new DevPower.Net.Ftp();
 					try {
 
-						DevPower.Net.Ftp dwFtp = new DevPower.Net.Ftp();
 						dwFtp.ConnectTimeOutMS = 15000;
 						dwFtp.Connect(server, username, password, port, passive);
 
@@ -1197,6 +1197,7 @@ namespace Minotor.easyGen.Export
 						this.m_form.Invoke(this.m_form.m_DelegateAddString, new object[] { message, Brushes.Red });
 						this.LogError(ex, "Server communication error");
 						this.errors = true;
+						dwFtp.Disconnect();
 					}
 				}
 
