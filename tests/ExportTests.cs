@@ -26,7 +26,7 @@ namespace Tests
 			Sample.Load();
 			Out = Path.Combine(Sample.Root, "out");
 			Preq.ProjectDom.SelectSingleNode("/project/exports/export[@exid='1']/path").InnerText = Out;
-			// A cancelled export leaves its staging folder behind.
+			// An export that was cut off may leave its staging folder behind.
 			if (Directory.Exists(Path.GetTempPath() + "/easyGenExport")) Directory.Delete(Path.GetTempPath() + "/easyGenExport", true);
 		}
 

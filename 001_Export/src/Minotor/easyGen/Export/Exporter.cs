@@ -139,8 +139,13 @@ namespace Minotor.easyGen.Export
 				GenerateSource(pageId);
 				// Stop is checked only between pages, so a page already being generated always
 				// finishes first. Setting the stopped event and returning skips the rest of the
-				// run, including the finished callback and the upload.
+				// run, including the finished callback and the upload; the staging folder is
+				// removed so that the next export does not upload what this one left.
 				if (this.m_EventStop.WaitOne(0, true)) {
+					try {
+						Directory.Delete(Path.GetTempPath() + "\\easyGenExport", true);
+					} catch (Exception) {
+					}
 					this.m_EventStopped.Set();
 					return;
 				}
@@ -155,6 +160,10 @@ namespace Minotor.easyGen.Export
 				foreach (string[] conn in this.datasourcedll) {
 					ExportDataSource(conn[0], conn[1], conn[2], conn[3]);
 					if (this.m_EventStop.WaitOne(0, true)) {
+						try {
+							Directory.Delete(Path.GetTempPath() + "\\easyGenExport", true);
+						} catch (Exception) {
+						}
 						this.m_EventStopped.Set();
 						return;
 					}
