@@ -26,7 +26,7 @@ namespace Tests
 			Sample.Load();
 			Out = Path.Combine(Sample.Root, "out");
 			Preq.ProjectDom.SelectSingleNode("/project/exports/export[@exid='1']/path").InnerText = Out;
-			// A cancelled export leaves its staging folder behind.
+			// An export that was cut off may leave its staging folder behind.
 			if (Directory.Exists(Path.GetTempPath() + "/easyGenExport")) Directory.Delete(Path.GetTempPath() + "/easyGenExport", true);
 		}
 
@@ -253,6 +253,69 @@ namespace Tests
 				{
 					button.PerformClick();
 					return;
+				}
+			}
+		}
+
+		[Fact]
+		public void MissingDataSourcePlugInIsReportedAndExportFinishes()
+		{
+			Load();
+			Preq.PlugInsDom.GetElementById("mysql").Attributes["dll"].Value = "bin/no-such-plugin.dll";
+			Progress progress = new Progress();
+			IntPtr handle = progress.Handle;
+			Exporter exporter = new Exporter(new ManualResetEvent(false), new ManualResetEvent(false), progress, new ArrayList(new string[] { "1" }), "1", true, false, false);
+			// Run is called on this thread, so that what it throws fails this test, not the runner.
+			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+			timer.Interval = 200;
+			timer.Tick += new EventHandler(CloseErrorBox);
+			timer.Start();
+			exporter.Run();
+			timer.Stop();
+
+			object[] lines = new ArrayList(((ListBox)Sample.Field(progress, "lstDetails")).Items).ToArray();
+			Assert.StartsWith("ERROR: ", (string)lines[Array.IndexOf(lines, "Exporting data source 'shop'.") + 1]);
+			Assert.Contains("Export completed but with errors!", lines);
+			Assert.True((bool)Sample.Field(progress, "finished"));
+			Assert.True(File.Exists(Path.Combine(Out, "home.php")));
+		}
+
+		[Fact]
+		public void UnresolvedDataSourceMappingIsReported()
+		{
+			Load();
+			File.Delete("site/ds/shop.eds");
+			Progress progress = new Progress();
+			IntPtr handle = progress.Handle;
+			Exporter exporter = new Exporter(new ManualResetEvent(false), new ManualResetEvent(false), progress, null, "1", true, false, false);
+
+			object[] lines = new ArrayList(((ListBox)Sample.Field(progress, "lstDetails")).Items).ToArray();
+			Assert.Contains("There has been an error reading a data source mapping!", lines);
+			Assert.True((bool)Sample.Field(exporter, "errors"));
+		}
+
+		[Fact]
+		public void AccentedTextKeepsTheBytesOfThePageCharset()
+		{
+			Load();
+			File.WriteAllText("site/html/home.html", "<html><head><meta http-equiv=\"Content-Type\" content=\"text/html; charset=iso-8859-1\"></head><body>Caf\u00e9 cr\u00e8me</body></html>", System.Text.Encoding.GetEncoding("iso-8859-1"));
+			File.WriteAllText("site/html/products.html", "<html><head><meta charset=\"utf-8\"></head><body>Caf\u00e9 cr\u00e8me</body></html>", new System.Text.UTF8Encoding(false));
+			Assert.Equal(DialogResult.OK, Run(Export.SelectPages("all", "1", 0), false, false));
+
+			Assert.Equal(File.ReadAllBytes("site/html/home.html"), File.ReadAllBytes(Path.Combine(Out, "home.php")));
+			Assert.Equal(File.ReadAllBytes("site/html/products.html"), File.ReadAllBytes(Path.Combine(Out, "products.php")));
+		}
+
+		/// <summary>
+		/// Answers the "completed but with errors" box that Exporter.Run shows.
+		/// </summary>
+		static void CloseErrorBox(object sender, EventArgs e)
+		{
+			foreach (Form form in Application.OpenForms)
+			{
+				if (form.Text == "Error log generated")
+				{
+					form.BeginInvoke(new MethodInvoker(form.Close));
 				}
 			}
 		}

@@ -115,5 +115,55 @@ namespace Tests
 			Assert.Contains("\nChanging directory '/no-such-folder'.\nERROR: Cannot change to distant path.  Please check that the directory exists on your server and try again!\n", lines);
 			Assert.DoesNotContain("\nDone!\n", lines);
 		}
+
+		[Fact]
+		public void RelativeDistantPathUploadsIntoIt()
+		{
+			Sample.Load();
+			string folder = "t" + Guid.NewGuid().ToString("N");
+			Ftp ftp = Connect();
+			ftp.MkDir(folder);
+			string lines = Export(folder, null);
+			Assert.StartsWith("Export Complete!\n", lines);
+			ftp.CD = folder;
+			Assert.Contains("home.php File", Names(ftp));
+			ftp.Disconnect();
+		}
+
+		[Fact]
+		public void FailedUploadInSubfolderLeavesNextFoldersInPlace()
+		{
+			Sample.Load();
+			string folder = "/t" + Guid.NewGuid().ToString("N");
+			Ftp ftp = Connect();
+			ftp.MkDir(folder);
+			// A folder standing where one file of each subfolder goes makes that upload fail.
+			string[] blocked = new string[] { "img/logo.png", "js/menu.js", "lnk/style.css", "ext/price-list.txt" };
+			foreach (string path in blocked)
+			{
+				ftp.MkDir(folder + "/" + path.Substring(0, path.IndexOf('/')));
+				ftp.MkDir(folder + "/" + path);
+			}
+			string lines = Export(folder, null);
+			Assert.StartsWith("Export completed but with errors!\n", lines);
+			string[] expected = new string[] { "back.png File logo.png Folder", "menu.js Folder", "style.css Folder", "price-list.txt Folder" };
+			for (int i = 0; i < blocked.Length; i++)
+			{
+				ftp.CD = folder + "/" + blocked[i].Substring(0, blocked[i].IndexOf('/'));
+				Assert.Equal(expected[i], Names(ftp));
+			}
+			ftp.Disconnect();
+		}
+
+		/// <summary>
+		/// The names and kinds of the current remote folder, sorted by name.
+		/// </summary>
+		static string Names(Ftp ftp)
+		{
+			ArrayList names = new ArrayList();
+			foreach (Ftp.ListItem item in ftp.List()) names.Add(item.Name + " " + item.ItemType);
+			names.Sort();
+			return String.Join(" ", (string[])names.ToArray(typeof(string)));
+		}
 	}
 }

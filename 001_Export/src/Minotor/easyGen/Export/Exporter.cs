@@ -104,7 +104,18 @@ namespace Minotor.easyGen.Export
 					conn = new string[] { lds_local, lds, lds_file, lds_path };
 					this.datasourcedll.Add(conn);
 				}
-				catch {
+				catch (Exception ex) {
+					// A mapping whose data source file or plug-in cannot be found is left out.
+					// When data sources are exported, that one is then not updated, so this is
+					// reported as an error.
+					if (this.ExportDatabase) {
+						string message = "There has been an error reading a data source mapping!";
+						this.m_form.Invoke(this.m_form.m_DelegateAddString, new object[] { message, Brushes.Red });
+						message = "ERROR: " + ex.Message;
+						this.m_form.Invoke(this.m_form.m_DelegateAddString, new object[] { message, Brushes.Red });
+						this.LogError(ex, "Data source mapping error");
+						this.errors = true;
+					}
 				}
 			}
 
@@ -128,8 +139,13 @@ namespace Minotor.easyGen.Export
 				GenerateSource(pageId);
 				// Stop is checked only between pages, so a page already being generated always
 				// finishes first. Setting the stopped event and returning skips the rest of the
-				// run, including the finished callback and the upload.
+				// run, including the finished callback and the upload; the staging folder is
+				// removed so that the next export does not upload what this one left.
 				if (this.m_EventStop.WaitOne(0, true)) {
+					try {
+						Directory.Delete(Path.GetTempPath() + "\\easyGenExport", true);
+					} catch (Exception) {
+					}
 					this.m_EventStopped.Set();
 					return;
 				}
@@ -144,6 +160,10 @@ namespace Minotor.easyGen.Export
 				foreach (string[] conn in this.datasourcedll) {
 					ExportDataSource(conn[0], conn[1], conn[2], conn[3]);
 					if (this.m_EventStop.WaitOne(0, true)) {
+						try {
+							Directory.Delete(Path.GetTempPath() + "\\easyGenExport", true);
+						} catch (Exception) {
+						}
 						this.m_EventStopped.Set();
 						return;
 					}
@@ -749,11 +769,21 @@ namespace Minotor.easyGen.Export
 			string message = "Exporting data source '" + name + "'.";
 			this.m_form.Invoke(this.m_form.m_DelegateAddString, new object[] { message, Brushes.Black });
 
-			Assembly dllasm = Assembly.LoadFrom(dll);
-			Type dtype = dllasm.GetType("Minotor.easyGen.PlugIns.DataSources.Tools");
-			object objDll = Activator.CreateInstance(dtype);
-			object[] param = new object[] { filename, connection };
-			object retval = dtype.InvokeMember("Export", BindingFlags.InvokeMethod, null, objDll, param);
+			object retval;
+			try {
+				Assembly dllasm = Assembly.LoadFrom(dll);
+				Type dtype = dllasm.GetType("Minotor.easyGen.PlugIns.DataSources.Tools");
+				object objDll = Activator.CreateInstance(dtype);
+				object[] param = new object[] { filename, connection };
+				retval = dtype.InvokeMember("Export", BindingFlags.InvokeMethod, null, objDll, param);
+			} catch (Exception ex) {
+				// A plug-in that cannot be loaded or that throws is shown as the error, with the
+				// plug-in's own message rather than the reflection wrapper's.
+				if (ex is TargetInvocationException) {
+					ex = ex.InnerException;
+				}
+				retval = ex.Message;
+			}
 
 			// The bar moves only on success, so after a failure it stays short of the maximum set
 			// in Run.
@@ -792,6 +822,11 @@ namespace Minotor.easyGen.Export
 
 				HtmlDocument htmlDom = new HtmlDocument();
 				htmlDom.Load(source, true);
+				// A page that declares a charset other than the one it was read in is read again
+				// in its declared charset, so that its text is decoded as a browser would.
+				if (htmlDom.DeclaredEncoding != null && htmlDom.DeclaredEncoding.CodePage != htmlDom.StreamEncoding.CodePage) {
+					htmlDom.Load(source, htmlDom.DeclaredEncoding, true);
+				}
 				// This waits until the parser has set the document root before the checks below
 				// use it.
 				while (htmlDom.DocumentNode == null) {
@@ -854,9 +889,13 @@ namespace Minotor.easyGen.Export
 				// only in case would write to the same file, and the later one overwrites the
 				// earlier.
 				string serverfile = path + "\\" + page.ToLower() + "." + this.serverExt;
-				// The page is saved in ASCII, so any non-ASCII characters left in the document
-				// cannot be written as they are.
-				htmlDom.Save(serverfile, System.Text.Encoding.ASCII);
+				// The page is saved in its declared charset, or else in the one it was read in,
+				// without a byte order mark, which would come before the server code at the top.
+				System.Text.Encoding encoding = htmlDom.Encoding;
+				if (encoding.CodePage == System.Text.Encoding.UTF8.CodePage) {
+					encoding = new System.Text.UTF8Encoding(false);
+				}
+				htmlDom.Save(serverfile, encoding);
 				this.m_form.Invoke(this.m_form.m_DelegateProgressIncrease, null);
 
 				pageDom = null;
@@ -1053,9 +1092,9 @@ namespace Minotor.easyGen.Export
 					message = "Connecting...";
 					this.m_form.Invoke(this.m_form.m_DelegateAddString, new object[] { message, Brushes.DarkBlue });
 
+					DevPower.Net.Ftp dwFtp = new DevPower.Net.Ftp();
 					try {
 
-						DevPower.Net.Ftp dwFtp = new DevPower.Net.Ftp();
 						dwFtp.ConnectTimeOutMS = 15000;
 						dwFtp.Connect(server, username, password, port, passive);
 
@@ -1066,18 +1105,19 @@ namespace Minotor.easyGen.Export
 						this.m_form.Invoke(this.m_form.m_DelegateAddString, new object[] { message, Brushes.DarkBlue });
 						dwFtp.CD = distant_path;
 						// The change is checked by comparing lower-cased paths that both end in a
-						// slash. The requested path must end with the path the server reports, so
-						// a relative request such as site/ matches a current path such as site/
-						// but not one such as /other/.
+						// slash. The path the server reports must end with the requested path, so
+						// a relative request such as site/ matches a current path such as
+						// /www/site/ but not one such as /other/.
 						string distantPathChange = distant_path.ToLower();
-						string distantPathCurrent = dwFtp.CD.ToLower();
+						string distantPathHome = dwFtp.CD;
+						string distantPathCurrent = distantPathHome.ToLower();
 						if (!distantPathChange.EndsWith("/")) {
 							distantPathChange = distantPathChange + "/";
 						}
 						if (!distantPathCurrent.EndsWith("/")) {
 							distantPathCurrent = distantPathCurrent + "/";
 						}
-						if (!distantPathChange.EndsWith(distantPathCurrent)) {
+						if (!distantPathCurrent.EndsWith(distantPathChange)) {
 							throw new Exception("Cannot change to distant path.  Please check that the directory exists on your server and try again!");
 						}
 						// The remote folder is listed only once. A subfolder is created only when
@@ -1106,8 +1146,8 @@ namespace Minotor.easyGen.Export
 									message = "Changing directory '" + (subFolder) + "'.";
 									this.m_form.Invoke(this.m_form.m_DelegateAddString, new object[] { message, Brushes.DarkBlue });
 									// Each subfolder is entered and then left with .. after its
-									// files, so every folder is uploaded relative to the distant
-									// path.
+									// files, or for the distant path when one fails, so every
+									// folder is uploaded relative to the distant path.
 									dwFtp.CD = subFolder;
 								}
 								foreach (string file in Directory.GetFiles(folder)) {
@@ -1128,6 +1168,7 @@ namespace Minotor.easyGen.Export
 								this.m_form.Invoke(this.m_form.m_DelegateAddString, new object[] { message, Brushes.Red });
 								this.LogError(ex, "Upload files error");
 								this.errors = true;
+								dwFtp.CD = distantPathHome;
 							}
 						}
 
@@ -1165,6 +1206,7 @@ namespace Minotor.easyGen.Export
 						this.m_form.Invoke(this.m_form.m_DelegateAddString, new object[] { message, Brushes.Red });
 						this.LogError(ex, "Server communication error");
 						this.errors = true;
+						dwFtp.Disconnect();
 					}
 				}
 
