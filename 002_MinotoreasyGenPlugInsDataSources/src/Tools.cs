@@ -66,7 +66,9 @@ namespace Minotor.easyGen.PlugIns.DataSources
                 while (dr.Read())
                 {
                     tableName = dr[0].ToString();
-                    XmlElement xTable = (XmlElement)xTables.SelectSingleNode("table[name='" + tableName + "']");
+                    //a name with an apostrophe is quoted with double quotes in the XPath
+                    string quote = (tableName.IndexOf("'") > -1) ? "\"" : "'";
+                    XmlElement xTable = (XmlElement)xTables.SelectSingleNode("table[name=" + quote + tableName + quote + "]");
                     XmlElement xFields;
                     if (xTable == null)
                     {
@@ -104,7 +106,8 @@ namespace Minotor.easyGen.PlugIns.DataSources
                         bool key = dr2["Key"].ToString() == "PRI";
                         bool allowNull = dr2["Null"].ToString() == "YES";
 
-                        XmlElement ex = (XmlElement)xTable.SelectSingleNode("fields/field[.='" + dr2["Field"].ToString() + "']");
+                        quote = (dr2["Field"].ToString().IndexOf("'") > -1) ? "\"" : "'";
+                        XmlElement ex = (XmlElement)xTable.SelectSingleNode("fields/field[.=" + quote + dr2["Field"].ToString() + quote + "]");
                         if (ex != null)
                         {
                             //Make sure that the table isn't completely new
@@ -261,6 +264,8 @@ namespace Minotor.easyGen.PlugIns.DataSources
                                         columnName = "";
                                     }
                                     string message = ex.Message + " [" + tableName + "." + columnName + "]";
+                                    //keep the live flags of what was already created
+                                    xDoc.Save(filename);
                                     return message;
                                 }
                             }
@@ -311,6 +316,8 @@ namespace Minotor.easyGen.PlugIns.DataSources
                                 tableName = "";
                             }
                             string message = ex.Message + " [" + tableName + "]";
+                            //keep the live flags of what was already created
+                            xDoc.Save(filename);
                             return message;
                         }
                     }
