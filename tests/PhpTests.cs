@@ -105,6 +105,39 @@ namespace Tests
 			}
 		}
 
+		[Fact]
+		public void UniqueCheckTakesAnApostropheAsData()
+		{
+			string conn = Environment.GetEnvironmentVariable("EASYGEN_MYSQL");
+			XmlDocument ds = new XmlDocument();
+			ds.Load("site/ds/shop_live.eds");
+			if (conn != null)
+			{
+				ds.SelectSingleNode("/datasource/connection").InnerText = conn;
+				ds.Save("site/ds/shop_live.eds");
+			}
+			MySqlConnection db = new MySqlConnection(ds.SelectSingleNode("/datasource/connection").InnerText);
+			db.Open();
+			bool made = new MySqlCommand("SHOW TABLES LIKE 'customers'", db).ExecuteScalar() == null;
+			new MySqlCommand("CREATE TABLE IF NOT EXISTS customers (id INT AUTO_INCREMENT PRIMARY KEY, email VARCHAR(80) NOT NULL UNIQUE)", db).ExecuteNonQuery();
+			MySqlCommand insert = new MySqlCommand("INSERT IGNORE INTO customers (email) VALUES (@email)", db);
+			insert.Parameters.AddWithValue("@email", "o'brien@example.com");
+			insert.ExecuteNonQuery();
+			try
+			{
+				string unique = "<datasource>1</datasource><table>customers</table><field>email</field>";
+				Assert.False(Valid("unique (not in data source)", unique, "o'brien@example.com"));
+				Assert.True(Valid("unique (not in data source)", unique, "o'neil@example.com"));
+			}
+			finally
+			{
+				MySqlCommand delete = new MySqlCommand(made ? "DROP TABLE customers" : "DELETE FROM customers WHERE email = @email", db);
+				delete.Parameters.AddWithValue("@email", "o'brien@example.com");
+				delete.ExecuteNonQuery();
+				db.Close();
+			}
+		}
+
 		/// <summary>
 		/// Runs one check on a posted value in a page of its own that shows every message.
 		/// </summary>

@@ -145,10 +145,12 @@ namespace Minotor.easyGen.PlugIns.Actions
 							break;
 					}
 
-					// {3} is the quote and {2} stays the literal {INPUT}, which becomes the PHP
-					// input expression later. For field "email" in table "users" of type TEXT this
-					// gives: SELECT COUNT(email) FROM users WHERE email = '".{INPUT}."'
-					string uniqueSQL = String.Format("SELECT COUNT({0}) FROM {1} WHERE {0} = {3}\".{2}.\"{3}", uniqueField, uniqueFldTable, "{INPUT}", filledVarValue);
+					// {3} is the quote and {2} holds the literal {INPUT}, which becomes the PHP
+					// input expression later, escaped by the connection when quoted and cast to a
+					// number when bare, so the value goes to the query as data. For field "email"
+					// in table "users" of type TEXT of data source 1 this gives:
+					// SELECT COUNT(email) FROM users WHERE email = '".mysqli_real_escape_string($eg_conn_1, {INPUT})."'
+					string uniqueSQL = String.Format("SELECT COUNT({0}) FROM {1} WHERE {0} = {3}\".{2}.\"{3}", uniqueField, uniqueFldTable, (filledVarValue == "")? "(float){INPUT}": "mysqli_real_escape_string($eg_conn_" + dataSource + ", {INPUT})", filledVarValue);
 
 					string recordsetStart = pluginResourceMgr.GetString("recordset");
 					// The recordset is named count_<field>, while checkDS below reads
