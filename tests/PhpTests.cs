@@ -183,6 +183,8 @@ namespace Tests
 		[InlineData("<format>dd/mm/yyyy</format>", "31/02/1999", false)]
 		[InlineData("<format>dd/mm/yyyy</format>", "1999-12-31", false)]
 		[InlineData("<format>mm.dd.yy</format>", "12.31.99", true)]
+		[InlineData("<format>dd MMMM yyyy</format>", "31 December 1999", true)]
+		[InlineData("<format>dd MMMM yyyy</format>", "31 February 1999", false)]
 		[InlineData("<format>dd/mm/yyyy</format><after>2000-01-01</after><before>2000-12-31</before>", "15/06/2000", true)]
 		[InlineData("<format>dd/mm/yyyy</format><after>2000-01-01</after><before>2000-12-31</before>", "01/01/2000", false)]
 		[InlineData("<format>dd/mm/yyyy</format><before>2000-12-31</before>", "01/01/2001", false)]

@@ -258,10 +258,10 @@ namespace Minotor.easyGen.PlugIns.Actions
 					break;
 				case "a date":
 					string pattern = subInXmlNode.SelectSingleNode("condition/format").InnerText;
-					// The separator is taken as the character before the month. When the format
-					// starts with the month, the day's position is used instead, because m at
-					// index 0 would make Substring(-1, 1) throw.
-					int mPos = pattern.IndexOf("m");
+					// The separator is taken as the character before the month (mm, or MMMM for its
+					// name). When the format starts with the month, the day's position is used
+					// instead, because m at index 0 would make Substring(-1, 1) throw.
+					int mPos = pattern.ToLower().IndexOf("m");
 					if (mPos == 0) mPos = pattern.IndexOf("d");		//solution for dd/mm/yy
 					string sep = pattern.Substring(mPos-1,1);
 					// Only the first and last letters are read, and the middle part is whatever
@@ -297,6 +297,7 @@ namespace Minotor.easyGen.PlugIns.Actions
 					string shortYear = "([0-9][0-9])";
 					pattern = pattern.Replace("dd", day);
 					pattern = pattern.Replace("mm", month);
+					pattern = pattern.Replace("MMMM", "([A-Za-z]+)");
 					// yyyy has to be replaced before yy; otherwise yyyy would turn into two
 					// short-year groups.
 					pattern = pattern.Replace("yyyy", year);
