@@ -202,6 +202,7 @@ namespace Tests
 		[InlineData("numbers and letters", "<include>$^[</include>", "x$y^", false)]
 		[InlineData("letters only", "<include>.</include>", "a.b", true)]
 		[InlineData("letters only", "<include>.</include>", "a.b1", false)]
+		[InlineData("the same as (comparison)", "Say \"yes\"", "Say \"yes\"", true)]
 		public void PatternEscaping(string check, string condition, string value, bool valid)
 		{
 			Assert.Equal(valid, Valid(check, condition, value));
