@@ -70,6 +70,17 @@ namespace Tests
 			Assert.Equal(Count(asp, "<%"), Count(asp, "%>"));
 		}
 
+		[Theory]
+		[InlineData("<thead><tr><th>Total</th></tr>\n<tbody><tr class=\"row\"><td>total</td></tr></tbody>")]
+		[InlineData("<tbody><tr class=\"row\"><td>total</td></tr></tbody>\n<tfoot><tr><td>0</td></tr>")]
+		public void AnUnclosedHeadOrFootStillGivesTheLoop(string rows)
+		{
+			XmlNode action = page.SelectSingleNode("/page/elements/element[id = 'orders']/repeat_region");
+			string html = type.InvokeMember("GenSource", BindingFlags.InvokeMethod, null, generator, new object[] { page, action, new StringBuilder("<table id=\"orders\">\n" + rows + "\n</table>") }).ToString();
+
+			Assert.True(html.IndexOf("while (!eg_Orders.EOF)") < html.IndexOf("<td>total</td>"));
+		}
+
 		[Fact]
 		public void WithoutTheLoadRecordsGeneratorTheTableStaysStatic()
 		{

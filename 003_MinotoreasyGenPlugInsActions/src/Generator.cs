@@ -53,10 +53,9 @@ namespace Minotor.easyGen.PlugIns.Actions
             x = code.ToLower().IndexOf("<" + tag);
             if (x > -1)
             {
-                // If the closing tag is absent, y is -1 and the search for ">" restarts at the
-                // beginning of the code.
+                // If the closing tag is absent, y stays -1 and the block is left in the code.
                 y = code.ToLower().IndexOf("</" + tag, x);
-                y = code.ToLower().IndexOf(">", y);
+                if (y > -1) y = code.ToLower().IndexOf(">", y);
                 if (y > -1)
                 {
                     result = code.Substring(x, y + 1 - x);
