@@ -82,6 +82,14 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ACalculationReadsACalculatedColumnWhoseNameHasASpace()
+		{
+			page.SelectSingleNode("//calculate[name = 'Gross']/name").InnerText = "Net Gross";
+			page.SelectSingleNode("//calculate[name = 'Half']/calculation").InnerText = "[Net Gross] \u00f7 2";
+			Assert.Contains("var eg_calculatehalf = eg_calculatenetgross / 2;", Export());
+		}
+
+		[Fact]
 		public void WithoutTheLoadRecordsGeneratorTheTableStaysStatic()
 		{
 			Preq.PlugInsDom.GetElementById("load_records").Attributes["dll"].Value = "bin/missing.dll";

@@ -198,8 +198,10 @@ namespace Minotor.easyGen.PlugIns.Actions
                         if (xCalc.Length > 0)
                         {
                             // Splitting on single spaces relies on operands and operators being
-                            // space-separated; "x" and "÷" are mapped to script operators first,
-                            // and the trailing space keeps them as separate tokens.
+                            // space-separated, so spaces inside a bracketed name are dropped first
+                            // (its normalising drops them anyway); "x" and "÷" are mapped to script
+                            // operators next, and the trailing space keeps them as separate tokens.
+                            xCalc = System.Text.RegularExpressions.Regex.Replace(xCalc, " (?=[^\\[\\]]*\\])", "");
                             xCalc = xCalc.Replace(" x ", " * ").Replace(" ÷ ", " / ");
                             string[] xCalcs = xCalc.Split(' ');
                             for (int j = 0; j < xCalcs.Length; j++)
