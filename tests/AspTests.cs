@@ -90,6 +90,21 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ACalculationKeepsItsDecimalNumberInACommaCulture()
+		{
+			System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+			System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("fr-FR");
+			try
+			{
+				Assert.Contains("var eg_calculategross = eg_Orders(\"total\") * 1.2;", Export());
+			}
+			finally
+			{
+				System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+			}
+		}
+
+		[Fact]
 		public void WithoutTheLoadRecordsGeneratorTheTableStaysStatic()
 		{
 			Preq.PlugInsDom.GetElementById("load_records").Attributes["dll"].Value = "bin/missing.dll";

@@ -213,7 +213,7 @@ namespace Minotor.easyGen.PlugIns.Actions
                                     // record lookup on the pointer and "[name]" becomes a
                                     // reference to another calculated column. Operators and other
                                     // tokens stay unchanged.
-                                    double.Parse(xCalcs[j]);
+                                    double.Parse(xCalcs[j], System.Globalization.CultureInfo.InvariantCulture);
                                 }
                                 catch
                                 {
