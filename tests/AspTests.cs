@@ -70,6 +70,40 @@ namespace Tests
 			Assert.Equal(Count(asp, "<%"), Count(asp, "%>"));
 		}
 
+		[Theory]
+		[InlineData("<thead><tr><th>Total</th></tr>\n<tbody><tr class=\"row\"><td>total</td></tr></tbody>")]
+		[InlineData("<tbody><tr class=\"row\"><td>total</td></tr></tbody>\n<tfoot><tr><td>0</td></tr>")]
+		public void AnUnclosedHeadOrFootStillGivesTheLoop(string rows)
+		{
+			XmlNode action = page.SelectSingleNode("/page/elements/element[id = 'orders']/repeat_region");
+			string html = type.InvokeMember("GenSource", BindingFlags.InvokeMethod, null, generator, new object[] { page, action, new StringBuilder("<table id=\"orders\">\n" + rows + "\n</table>") }).ToString();
+
+			Assert.True(html.IndexOf("while (!eg_Orders.EOF)") < html.IndexOf("<td>total</td>"));
+		}
+
+		[Fact]
+		public void ACalculationReadsACalculatedColumnWhoseNameHasASpace()
+		{
+			page.SelectSingleNode("//calculate[name = 'Gross']/name").InnerText = "Net Gross";
+			page.SelectSingleNode("//calculate[name = 'Half']/calculation").InnerText = "[Net Gross] \u00f7 2";
+			Assert.Contains("var eg_calculatehalf = eg_calculatenetgross / 2;", Export());
+		}
+
+		[Fact]
+		public void ACalculationKeepsItsDecimalNumberInACommaCulture()
+		{
+			System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+			System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("fr-FR");
+			try
+			{
+				Assert.Contains("var eg_calculategross = eg_Orders(\"total\") * 1.2;", Export());
+			}
+			finally
+			{
+				System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+			}
+		}
+
 		[Fact]
 		public void WithoutTheLoadRecordsGeneratorTheTableStaysStatic()
 		{

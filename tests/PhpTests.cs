@@ -105,6 +105,39 @@ namespace Tests
 			}
 		}
 
+		[Fact]
+		public void UniqueCheckTakesAnApostropheAsData()
+		{
+			string conn = Environment.GetEnvironmentVariable("EASYGEN_MYSQL");
+			XmlDocument ds = new XmlDocument();
+			ds.Load("site/ds/shop_live.eds");
+			if (conn != null)
+			{
+				ds.SelectSingleNode("/datasource/connection").InnerText = conn;
+				ds.Save("site/ds/shop_live.eds");
+			}
+			MySqlConnection db = new MySqlConnection(ds.SelectSingleNode("/datasource/connection").InnerText);
+			db.Open();
+			bool made = new MySqlCommand("SHOW TABLES LIKE 'customers'", db).ExecuteScalar() == null;
+			new MySqlCommand("CREATE TABLE IF NOT EXISTS customers (id INT AUTO_INCREMENT PRIMARY KEY, email VARCHAR(80) NOT NULL UNIQUE)", db).ExecuteNonQuery();
+			MySqlCommand insert = new MySqlCommand("INSERT IGNORE INTO customers (email) VALUES (@email)", db);
+			insert.Parameters.AddWithValue("@email", "o'brien@example.com");
+			insert.ExecuteNonQuery();
+			try
+			{
+				string unique = "<datasource>1</datasource><table>customers</table><field>email</field>";
+				Assert.False(Valid("unique (not in data source)", unique, "o'brien@example.com"));
+				Assert.True(Valid("unique (not in data source)", unique, "o'neil@example.com"));
+			}
+			finally
+			{
+				MySqlCommand delete = new MySqlCommand(made ? "DROP TABLE customers" : "DELETE FROM customers WHERE email = @email", db);
+				delete.Parameters.AddWithValue("@email", "o'brien@example.com");
+				delete.ExecuteNonQuery();
+				db.Close();
+			}
+		}
+
 		/// <summary>
 		/// Runs one check on a posted value in a page of its own that shows every message.
 		/// </summary>
@@ -150,6 +183,8 @@ namespace Tests
 		[InlineData("<format>dd/mm/yyyy</format>", "31/02/1999", false)]
 		[InlineData("<format>dd/mm/yyyy</format>", "1999-12-31", false)]
 		[InlineData("<format>mm.dd.yy</format>", "12.31.99", true)]
+		[InlineData("<format>dd MMMM yyyy</format>", "31 December 1999", true)]
+		[InlineData("<format>dd MMMM yyyy</format>", "31 February 1999", false)]
 		[InlineData("<format>dd/mm/yyyy</format><after>2000-01-01</after><before>2000-12-31</before>", "15/06/2000", true)]
 		[InlineData("<format>dd/mm/yyyy</format><after>2000-01-01</after><before>2000-12-31</before>", "01/01/2000", false)]
 		[InlineData("<format>dd/mm/yyyy</format><before>2000-12-31</before>", "01/01/2001", false)]
@@ -167,6 +202,7 @@ namespace Tests
 		[InlineData("numbers and letters", "<include>$^[</include>", "x$y^", false)]
 		[InlineData("letters only", "<include>.</include>", "a.b", true)]
 		[InlineData("letters only", "<include>.</include>", "a.b1", false)]
+		[InlineData("the same as (comparison)", "Say \"yes\"", "Say \"yes\"", true)]
 		public void PatternEscaping(string check, string condition, string value, bool valid)
 		{
 			Assert.Equal(valid, Valid(check, condition, value));

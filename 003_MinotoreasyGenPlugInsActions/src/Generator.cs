@@ -53,10 +53,9 @@ namespace Minotor.easyGen.PlugIns.Actions
             x = code.ToLower().IndexOf("<" + tag);
             if (x > -1)
             {
-                // If the closing tag is absent, y is -1 and the search for ">" restarts at the
-                // beginning of the code.
+                // If the closing tag is absent, y stays -1 and the block is left in the code.
                 y = code.ToLower().IndexOf("</" + tag, x);
-                y = code.ToLower().IndexOf(">", y);
+                if (y > -1) y = code.ToLower().IndexOf(">", y);
                 if (y > -1)
                 {
                     result = code.Substring(x, y + 1 - x);
@@ -199,8 +198,10 @@ namespace Minotor.easyGen.PlugIns.Actions
                         if (xCalc.Length > 0)
                         {
                             // Splitting on single spaces relies on operands and operators being
-                            // space-separated; "x" and "÷" are mapped to script operators first,
-                            // and the trailing space keeps them as separate tokens.
+                            // space-separated, so spaces inside a bracketed name are dropped first
+                            // (its normalising drops them anyway); "x" and "÷" are mapped to script
+                            // operators next, and the trailing space keeps them as separate tokens.
+                            xCalc = System.Text.RegularExpressions.Regex.Replace(xCalc, " (?=[^\\[\\]]*\\])", "");
                             xCalc = xCalc.Replace(" x ", " * ").Replace(" ÷ ", " / ");
                             string[] xCalcs = xCalc.Split(' ');
                             for (int j = 0; j < xCalcs.Length; j++)
@@ -212,7 +213,7 @@ namespace Minotor.easyGen.PlugIns.Actions
                                     // record lookup on the pointer and "[name]" becomes a
                                     // reference to another calculated column. Operators and other
                                     // tokens stay unchanged.
-                                    double.Parse(xCalcs[j]);
+                                    double.Parse(xCalcs[j], System.Globalization.CultureInfo.InvariantCulture);
                                 }
                                 catch
                                 {
