@@ -89,6 +89,20 @@ namespace Tests
 		}
 
 		[Fact]
+		public void NewCheckStartsOnTheFieldPage()
+		{
+			Load("site/pages/contact.egp");
+			object define = Activator.CreateInstance(type = type.Assembly.GetType("Minotor.easyGen.PlugIns.Actions.DefineInput"));
+			Hashtable fields = new Hashtable();
+			fields["age"] = new string[] {"text", "post"};
+			Assert.Equal(DialogResult.OK, Run(define, "ShowDialog", new object[] {page, page.SelectSingleNode("/page/load").LastChild, 2, fields}, new string[] {
+				"field age", "next", "check an e-mail address", "next", "finish"}));
+			XmlNode validate = (XmlNode)type.InvokeMember("GetValidationXML", BindingFlags.InvokeMethod, null, define, null);
+			Assert.Equal("age", validate.SelectSingleNode("name").InnerText);
+			Assert.Equal("an e-mail address", validate.SelectSingleNode("check").InnerText);
+		}
+
+		[Fact]
 		public void PageWithoutFormGivesMessageAndCancel()
 		{
 			object action = Load("site/pages/home.egp");

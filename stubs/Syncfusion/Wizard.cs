@@ -131,11 +131,15 @@ namespace Syncfusion.Windows.Forms.Tools
 		{
 		}
 
-		// The page that was selected while the form was being designed is not where the wizard
-		// starts: it starts on its first page.
+		// As with the real control, the wizard starts on the page that was selected while the
+		// form was being designed, and on its first page when none was.
 		void ISupportInitialize.EndInit()
 		{
-			if (pages.Length > 0)
+			if (Array.IndexOf(pages, selected) > -1)
+			{
+				ShowPage(selected);
+			}
+			else if (pages.Length > 0)
 			{
 				ShowPage(pages[0]);
 			}
@@ -175,7 +179,7 @@ namespace Syncfusion.Windows.Forms.Tools
 		{
 			if (page == null || Array.IndexOf(pages, page) < 0)
 			{
-				// Chosen before the pages are known (design order); EndInit picks the first page.
+				// Chosen before the pages are known (design order); EndInit shows it then.
 				selected = page;
 				return;
 			}

@@ -229,7 +229,7 @@ namespace Minotor.easyGen.PlugIns.Actions
 			this.wizardControl1.NextButton.Location = new System.Drawing.Point(200, 242);
 			this.wizardControl1.NextButton.Name = "nextButton";
 			this.wizardControl1.NextButton.Text = "Next >>";
-			this.wizardControl1.SelectedWizardPage = this.wizValidate;
+			this.wizardControl1.SelectedWizardPage = this.wizInputFields;
 			this.wizardControl1.Size = new System.Drawing.Size(440, 270);
 			this.wizardControl1.TabIndex = 0;
 			this.wizardControl1.Title = this.label1;
