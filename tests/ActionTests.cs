@@ -89,6 +89,18 @@ namespace Tests
 		}
 
 		[Fact]
+		public void EditFinishedAtOnceKeepsTheBlocksItHad()
+		{
+			object action = Load("site/pages/contact.egp");
+			XmlNode load = page.SelectSingleNode("/page/load");
+			load.InnerXml = Edited.Replace("<true><note>kept</note></true>", "<false><note>kept</note></false>");
+			Assert.Equal(DialogResult.OK, Run(action, "ShowDialogEdit", new object[] {page, load.FirstChild, 2}, new string[] {"finish"}));
+			XmlNode element = (XmlNode)type.InvokeMember("GetElement", BindingFlags.InvokeMethod, null, action, new object[] {page});
+			Assert.Equal("kept", element.SelectSingleNode("false/note").InnerText);
+			Assert.Null(element.SelectSingleNode("true"));
+		}
+
+		[Fact]
 		public void NewCheckStartsOnTheFieldPage()
 		{
 			Load("site/pages/contact.egp");

@@ -631,6 +631,8 @@ namespace Minotor.easyGen.PlugIns.Actions
                 this.inputs.Add(description, xn);
             }
             txtPageErrors.Text = inXmlNode.SelectSingleNode("message").InnerText;
+            chkTrue.Checked = (inXmlNode.SelectSingleNode("true") != null);
+            chkFalse.Checked = (inXmlNode.SelectSingleNode("false") != null);
             // Editing starts on the finish page, so the author can go back or finish straight
             // away.
             this.wizardControl1.SelectedWizardPage = this.wizFinished;
