@@ -101,6 +101,24 @@ namespace Tests
 		}
 
 		[Fact]
+		public void EditUniqueCheckKeepsItsDataSource()
+		{
+			object action = Load("site/pages/contact.egp");
+			XmlDocument live = new XmlDocument();
+			live.Load("site/ds/shop_live.eds");
+			live.SelectSingleNode("/datasource/tables").InnerXml = "<table><name>clients</name><fields><field>mail</field></fields></table>";
+			live.Save("site/ds/shop_live.eds");
+			XmlNode load = page.SelectSingleNode("/page/load");
+			load.InnerXml = "<validate_input><validation><validate><name>email</name><type>post</type><check>unique (not in data source)</check>"
+				+ "<condition><datasource>2</datasource><table>clients</table><field>mail</field></condition><message>Taken</message></validate>"
+				+ "</validation><message>Check the form</message><true /></validate_input>";
+			Assert.Equal(DialogResult.OK, Run(action, "ShowDialogEdit", new object[] {page, load.FirstChild, 2}, new string[] {
+				"back", "back", "edit email (unique (not in data source))", "finish", "next", "next", "finish"}));
+			XmlNode element = (XmlNode)type.InvokeMember("GetElement", BindingFlags.InvokeMethod, null, action, new object[] {page});
+			Assert.Equal("<datasource>2</datasource><table>clients</table><field>mail</field>", element.SelectSingleNode("validation/validate/condition").InnerXml);
+		}
+
+		[Fact]
 		public void NewCheckStartsOnTheFieldPage()
 		{
 			Load("site/pages/contact.egp");

@@ -1079,9 +1079,15 @@ namespace Minotor.easyGen.PlugIns.Actions
 				case "unique (not in data source)":
 					pnlUnique.BringToFront();
 					// The datasource element holds the dsid value written by GetValidationXML,
-					// while the combo box lists data source names, so this text only selects an
-					// item when a name equals that id.
-					cboDataSource.Text = xNode.SelectSingleNode("condition/datasource").InnerText;
+					// while the combo box lists data source names, so the name mapped to that id
+					// is selected.
+					foreach(DictionaryEntry entry in databases)
+					{
+						if(entry.Value.ToString() == xNode.SelectSingleNode("condition/datasource").InnerText)
+						{
+							cboDataSource.Text = entry.Key.ToString();
+						}
+					}
 					cboTable.Text = xNode.SelectSingleNode("condition/table").InnerText;
 					cboField.Text = xNode.SelectSingleNode("condition/field").InnerText;
 					break;
