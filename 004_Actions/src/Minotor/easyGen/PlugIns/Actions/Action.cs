@@ -998,10 +998,12 @@ namespace Minotor.easyGen.PlugIns.Actions
             {
                 bool remove = true;
                 string description = lstInputs.SelectedItem.ToString();
+                // A name with an apostrophe is quoted with double quotes in the XPath below.
+                string quote = (description.IndexOf("'") > -1)? "\"": "'";
                 // It could be referenced on the page or parent
                 if (xEditNode != null && 
-                    pageDom.SelectSingleNode("descendant::validate_input[error='" + 
-                    description.Substring(0,description.IndexOf(" ")) + "']") != null)
+                    pageDom.SelectSingleNode("descendant::validate_input[error=" + quote + 
+                    description.Substring(0,description.IndexOf(" ")) + quote + "]") != null)
                 {
                     bool referenced = true;
                     // Can we remove this validation?
