@@ -1443,8 +1443,9 @@ namespace Minotor.easyGen.PlugIns.Actions
 					{
 						pnlBlank.Visible = true;
 						// Clearing the selection after a failed load keeps "unique" from being
-						// chosen without a data source.
+						// chosen without a data source; the page is then set as with no type.
 						cboType.SelectedIndex = -1;
+						wizValidate_PageLoad(null, null);
 					}
 					break;
 
@@ -1582,6 +1583,10 @@ namespace Minotor.easyGen.PlugIns.Actions
 		{
 			dateAfter.Enabled = rdoDateBetween.Checked;
 			dateBefore.Enabled = rdoDateBetween.Checked;
+			if(rdoDateBetween.Checked)
+			{
+				dateBefore_ValueChanged(sender, e);
+			}
 		}
 
 		private void rdoDateAfter_CheckedChanged(object sender, System.EventArgs e)
@@ -1651,7 +1656,7 @@ namespace Minotor.easyGen.PlugIns.Actions
 		/// </summary>
 		private void dateBefore_ValueChanged(object sender, System.EventArgs e)
 		{
-			if(dateBefore.Value <= dateAfter.Value)
+			if(dateBefore.Value.Date <= dateAfter.Value.Date)
 			{
 				dateAfter.Value = dateBefore.Value.Subtract(TimeSpan.FromDays(1));
 			}
@@ -1659,7 +1664,7 @@ namespace Minotor.easyGen.PlugIns.Actions
 
 		private void dateAfter_ValueChanged(object sender, System.EventArgs e)
 		{
-			if(dateAfter.Value >= dateBefore.Value)
+			if(dateAfter.Value.Date >= dateBefore.Value.Date)
 			{
 				dateBefore.Value = dateAfter.Value.AddDays(1);
 			}
