@@ -89,6 +89,50 @@ namespace Tests
 		}
 
 		[Fact]
+		public void EditFinishedAtOnceKeepsTheBlocksItHad()
+		{
+			object action = Load("site/pages/contact.egp");
+			XmlNode load = page.SelectSingleNode("/page/load");
+			load.InnerXml = Edited.Replace("<true><note>kept</note></true>", "<false><note>kept</note></false>");
+			Assert.Equal(DialogResult.OK, Run(action, "ShowDialogEdit", new object[] {page, load.FirstChild, 2}, new string[] {"finish"}));
+			XmlNode element = (XmlNode)type.InvokeMember("GetElement", BindingFlags.InvokeMethod, null, action, new object[] {page});
+			Assert.Equal("kept", element.SelectSingleNode("false/note").InnerText);
+			Assert.Null(element.SelectSingleNode("true"));
+		}
+
+		[Fact]
+		public void EditUniqueCheckKeepsItsDataSource()
+		{
+			object action = Load("site/pages/contact.egp");
+			XmlDocument live = new XmlDocument();
+			live.Load("site/ds/shop_live.eds");
+			live.SelectSingleNode("/datasource/tables").InnerXml = "<table><name>clients</name><fields><field>mail</field></fields></table>";
+			live.Save("site/ds/shop_live.eds");
+			XmlNode load = page.SelectSingleNode("/page/load");
+			load.InnerXml = "<validate_input><validation><validate><name>email</name><type>post</type><check>unique (not in data source)</check>"
+				+ "<condition><datasource>2</datasource><table>clients</table><field>mail</field></condition><message>Taken</message></validate>"
+				+ "</validation><message>Check the form</message><true /></validate_input>";
+			Assert.Equal(DialogResult.OK, Run(action, "ShowDialogEdit", new object[] {page, load.FirstChild, 2}, new string[] {
+				"back", "back", "edit email (unique (not in data source))", "finish", "next", "next", "finish"}));
+			XmlNode element = (XmlNode)type.InvokeMember("GetElement", BindingFlags.InvokeMethod, null, action, new object[] {page});
+			Assert.Equal("<datasource>2</datasource><table>clients</table><field>mail</field>", element.SelectSingleNode("validation/validate/condition").InnerXml);
+		}
+
+		[Fact]
+		public void NewCheckStartsOnTheFieldPage()
+		{
+			Load("site/pages/contact.egp");
+			object define = Activator.CreateInstance(type = type.Assembly.GetType("Minotor.easyGen.PlugIns.Actions.DefineInput"));
+			Hashtable fields = new Hashtable();
+			fields["age"] = new string[] {"text", "post"};
+			Assert.Equal(DialogResult.OK, Run(define, "ShowDialog", new object[] {page, page.SelectSingleNode("/page/load").LastChild, 2, fields}, new string[] {
+				"field age", "next", "check an e-mail address", "next", "finish"}));
+			XmlNode validate = (XmlNode)type.InvokeMember("GetValidationXML", BindingFlags.InvokeMethod, null, define, null);
+			Assert.Equal("age", validate.SelectSingleNode("name").InnerText);
+			Assert.Equal("an e-mail address", validate.SelectSingleNode("check").InnerText);
+		}
+
+		[Fact]
 		public void PageWithoutFormGivesMessageAndCancel()
 		{
 			object action = Load("site/pages/home.egp");

@@ -229,7 +229,7 @@ namespace Minotor.easyGen.PlugIns.Actions
 			this.wizardControl1.NextButton.Location = new System.Drawing.Point(200, 242);
 			this.wizardControl1.NextButton.Name = "nextButton";
 			this.wizardControl1.NextButton.Text = "Next >>";
-			this.wizardControl1.SelectedWizardPage = this.wizValidate;
+			this.wizardControl1.SelectedWizardPage = this.wizInputFields;
 			this.wizardControl1.Size = new System.Drawing.Size(440, 270);
 			this.wizardControl1.TabIndex = 0;
 			this.wizardControl1.Title = this.label1;
@@ -1079,9 +1079,15 @@ namespace Minotor.easyGen.PlugIns.Actions
 				case "unique (not in data source)":
 					pnlUnique.BringToFront();
 					// The datasource element holds the dsid value written by GetValidationXML,
-					// while the combo box lists data source names, so this text only selects an
-					// item when a name equals that id.
-					cboDataSource.Text = xNode.SelectSingleNode("condition/datasource").InnerText;
+					// while the combo box lists data source names, so the name mapped to that id
+					// is selected.
+					foreach(DictionaryEntry entry in databases)
+					{
+						if(entry.Value.ToString() == xNode.SelectSingleNode("condition/datasource").InnerText)
+						{
+							cboDataSource.Text = entry.Key.ToString();
+						}
+					}
 					cboTable.Text = xNode.SelectSingleNode("condition/table").InnerText;
 					cboField.Text = xNode.SelectSingleNode("condition/field").InnerText;
 					break;
@@ -1437,8 +1443,9 @@ namespace Minotor.easyGen.PlugIns.Actions
 					{
 						pnlBlank.Visible = true;
 						// Clearing the selection after a failed load keeps "unique" from being
-						// chosen without a data source.
+						// chosen without a data source; the page is then set as with no type.
 						cboType.SelectedIndex = -1;
+						wizValidate_PageLoad(null, null);
 					}
 					break;
 
@@ -1576,6 +1583,10 @@ namespace Minotor.easyGen.PlugIns.Actions
 		{
 			dateAfter.Enabled = rdoDateBetween.Checked;
 			dateBefore.Enabled = rdoDateBetween.Checked;
+			if(rdoDateBetween.Checked)
+			{
+				dateBefore_ValueChanged(sender, e);
+			}
 		}
 
 		private void rdoDateAfter_CheckedChanged(object sender, System.EventArgs e)
@@ -1645,7 +1656,7 @@ namespace Minotor.easyGen.PlugIns.Actions
 		/// </summary>
 		private void dateBefore_ValueChanged(object sender, System.EventArgs e)
 		{
-			if(dateBefore.Value <= dateAfter.Value)
+			if(dateBefore.Value.Date <= dateAfter.Value.Date)
 			{
 				dateAfter.Value = dateBefore.Value.Subtract(TimeSpan.FromDays(1));
 			}
@@ -1653,7 +1664,7 @@ namespace Minotor.easyGen.PlugIns.Actions
 
 		private void dateAfter_ValueChanged(object sender, System.EventArgs e)
 		{
-			if(dateAfter.Value >= dateBefore.Value)
+			if(dateAfter.Value.Date >= dateBefore.Value.Date)
 			{
 				dateBefore.Value = dateAfter.Value.AddDays(1);
 			}
