@@ -121,6 +121,16 @@ namespace Minotor.easyGen.Export
 
 		}
 		
+		// A stopped run removes the staging folder, so that the next export does not upload what
+		// it left.
+		private void RemoveStaging()
+		{
+			try {
+				Directory.Delete(Path.GetTempPath() + "\\easyGenExport", true);
+			} catch (Exception) {
+			}
+		}
+
 		//  Entery point for the worker thread
 		public void Run()
 		{
@@ -142,10 +152,7 @@ namespace Minotor.easyGen.Export
 				// run, including the finished callback and the upload; the staging folder is
 				// removed so that the next export does not upload what this one left.
 				if (this.m_EventStop.WaitOne(0, true)) {
-					try {
-						Directory.Delete(Path.GetTempPath() + "\\easyGenExport", true);
-					} catch (Exception) {
-					}
+					RemoveStaging();
 					this.m_EventStopped.Set();
 					return;
 				}
@@ -160,10 +167,7 @@ namespace Minotor.easyGen.Export
 				foreach (string[] conn in this.datasourcedll) {
 					ExportDataSource(conn[0], conn[1], conn[2], conn[3]);
 					if (this.m_EventStop.WaitOne(0, true)) {
-						try {
-							Directory.Delete(Path.GetTempPath() + "\\easyGenExport", true);
-						} catch (Exception) {
-						}
+						RemoveStaging();
 						this.m_EventStopped.Set();
 						return;
 					}
