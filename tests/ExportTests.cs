@@ -176,12 +176,7 @@ namespace Tests
 
 			// Options stay open while evaluating; the live database is left alone here.
 			((CheckBox)Sample.Field(export, "chkDatabase")).Checked = false;
-			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
-			timer.Interval = 200;
-			timer.Tick += new EventHandler(CloseFinishedProgress);
-			timer.Start();
-			((Button)Sample.Field(export, "btnOK")).PerformClick();
-			timer.Stop();
+			ClickOk(export);
 
 			Assert.True(File.Exists(Path.Combine(Out, "contact.php")));
 			XmlDocument saved = new XmlDocument();
@@ -201,12 +196,7 @@ namespace Tests
 				export.Show();
 				Application.DoEvents();
 				((CheckBox)Sample.Field(export, "chkDatabase")).Checked = false;
-				System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
-				timer.Interval = 200;
-				timer.Tick += new EventHandler(CloseFinishedProgress);
-				timer.Start();
-				((Button)Sample.Field(export, "btnOK")).PerformClick();
-				timer.Stop();
+				ClickOk(export);
 
 				string date = Preq.ProjectDom.SelectSingleNode("/project/exports/export[@exid='1']/date").InnerText;
 				Assert.True(Math.Abs((DateTime.Parse(date) - DateTime.Now).TotalMinutes) < 5, date);
@@ -239,6 +229,19 @@ namespace Tests
 			Assert.Empty((ArrayList)Sample.Field(export, "exportPages"));
 			Assert.False(((CheckBox)Sample.Field(export, "chkLinked")).Checked);
 			export.Close();
+		}
+
+		/// <summary>
+		/// Clicks OK on the Export dialog and Close on its Progress once the export has finished.
+		/// </summary>
+		static void ClickOk(Export export)
+		{
+			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+			timer.Interval = 200;
+			timer.Tick += new EventHandler(CloseFinishedProgress);
+			timer.Start();
+			((Button)Sample.Field(export, "btnOK")).PerformClick();
+			timer.Stop();
 		}
 
 		/// <summary>

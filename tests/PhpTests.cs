@@ -52,8 +52,11 @@ namespace Tests
 			return file;
 		}
 
-		[Fact]
-		public void ContactPageRunsTheChecksAndTheSuccessfulActions()
+		/// <summary>
+		/// Opens the sample's live database with a customers table that holds the e-mail; made
+		/// tells whether the table was made here.
+		/// </summary>
+		static MySqlConnection Customers(string email, out bool made)
 		{
 			string conn = Environment.GetEnvironmentVariable("EASYGEN_MYSQL");
 			XmlDocument ds = new XmlDocument();
@@ -65,11 +68,30 @@ namespace Tests
 			}
 			MySqlConnection db = new MySqlConnection(ds.SelectSingleNode("/datasource/connection").InnerText);
 			db.Open();
-			bool made = new MySqlCommand("SHOW TABLES LIKE 'customers'", db).ExecuteScalar() == null;
+			made = new MySqlCommand("SHOW TABLES LIKE 'customers'", db).ExecuteScalar() == null;
 			new MySqlCommand("CREATE TABLE IF NOT EXISTS customers (id INT AUTO_INCREMENT PRIMARY KEY, email VARCHAR(80) NOT NULL UNIQUE)", db).ExecuteNonQuery();
 			MySqlCommand insert = new MySqlCommand("INSERT IGNORE INTO customers (email) VALUES (@email)", db);
-			insert.Parameters.AddWithValue("@email", "taken@example.com");
+			insert.Parameters.AddWithValue("@email", email);
 			insert.ExecuteNonQuery();
+			return db;
+		}
+
+		/// <summary>
+		/// Drops the customers table if it was made here, else takes the e-mail out of it.
+		/// </summary>
+		static void DropCustomers(MySqlConnection db, bool made, string email)
+		{
+			MySqlCommand delete = new MySqlCommand(made ? "DROP TABLE customers" : "DELETE FROM customers WHERE email = @email", db);
+			delete.Parameters.AddWithValue("@email", email);
+			delete.ExecuteNonQuery();
+			db.Close();
+		}
+
+		[Fact]
+		public void ContactPageRunsTheChecksAndTheSuccessfulActions()
+		{
+			bool made;
+			MySqlConnection db = Customers("taken@example.com", out made);
 			try
 			{
 				XmlDocument page = new XmlDocument();
@@ -100,29 +122,15 @@ namespace Tests
 			}
 			finally
 			{
-				new MySqlCommand(made ? "DROP TABLE customers" : "DELETE FROM customers WHERE email = 'taken@example.com'", db).ExecuteNonQuery();
-				db.Close();
+				DropCustomers(db, made, "taken@example.com");
 			}
 		}
 
 		[Fact]
 		public void UniqueCheckTakesAnApostropheAsData()
 		{
-			string conn = Environment.GetEnvironmentVariable("EASYGEN_MYSQL");
-			XmlDocument ds = new XmlDocument();
-			ds.Load("site/ds/shop_live.eds");
-			if (conn != null)
-			{
-				ds.SelectSingleNode("/datasource/connection").InnerText = conn;
-				ds.Save("site/ds/shop_live.eds");
-			}
-			MySqlConnection db = new MySqlConnection(ds.SelectSingleNode("/datasource/connection").InnerText);
-			db.Open();
-			bool made = new MySqlCommand("SHOW TABLES LIKE 'customers'", db).ExecuteScalar() == null;
-			new MySqlCommand("CREATE TABLE IF NOT EXISTS customers (id INT AUTO_INCREMENT PRIMARY KEY, email VARCHAR(80) NOT NULL UNIQUE)", db).ExecuteNonQuery();
-			MySqlCommand insert = new MySqlCommand("INSERT IGNORE INTO customers (email) VALUES (@email)", db);
-			insert.Parameters.AddWithValue("@email", "o'brien@example.com");
-			insert.ExecuteNonQuery();
+			bool made;
+			MySqlConnection db = Customers("o'brien@example.com", out made);
 			try
 			{
 				string unique = "<datasource>1</datasource><table>customers</table><field>email</field>";
@@ -131,10 +139,7 @@ namespace Tests
 			}
 			finally
 			{
-				MySqlCommand delete = new MySqlCommand(made ? "DROP TABLE customers" : "DELETE FROM customers WHERE email = @email", db);
-				delete.Parameters.AddWithValue("@email", "o'brien@example.com");
-				delete.ExecuteNonQuery();
-				db.Close();
+				DropCustomers(db, made, "o'brien@example.com");
 			}
 		}
 
