@@ -241,7 +241,6 @@ namespace Minotor.easyGen.Export
 
 		private HtmlDocument ExUpdateHyperlinks(HtmlDocument htmlDom, XmlDocument pageDom)
 		{
-			string source = pageDom.SelectSingleNode("/page/source").InnerText;
 			string message;
 			string pageName = pageDom.SelectSingleNode("/page/name").InnerText;
 			string url, file;
@@ -326,7 +325,6 @@ namespace Minotor.easyGen.Export
 		/// </summary>
 		private HtmlDocument ExUpdateLinks(HtmlDocument htmlDom, XmlDocument pageDom)
 		{
-			string source = pageDom.SelectSingleNode("/page/source").InnerText;
 			string message;
 			string url, file, folder;
 
@@ -503,7 +501,6 @@ namespace Minotor.easyGen.Export
 		/// </summary>
 		private HtmlDocument ExExternalFiles(HtmlDocument htmlDom, XmlDocument pageDom)
 		{
-			string source = pageDom.SelectSingleNode("/page/source").InnerText;
 			string message;
 			string url, file, folder;
 			string path;

@@ -27,7 +27,7 @@ namespace Minotor.easyGen.Export
             }
 
             // Option attributes count as set only when they equal "true", ignoring case.
-            Internal = ((Preq.ProjectDom.SelectSingleNode(@"/project/preview/options").Attributes["internal"].Value.ToLower() == "true") ? true : false);
+            Internal = (Preq.ProjectDom.SelectSingleNode(@"/project/preview/options").Attributes["internal"].Value.ToLower() == "true");
             URL = Preq.ProjectDom.SelectSingleNode(@"/project/preview/prefix").InnerText;
             // The prefix always ends with "/", so prefix "site", page "home" and extension "php"
             // give "site/home.php".

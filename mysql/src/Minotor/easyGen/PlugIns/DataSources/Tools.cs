@@ -275,7 +275,6 @@ namespace Minotor.easyGen.PlugIns.DataSources
                     {
                         //This is a new table
                         string sql2 = "CREATE TABLE " + QuoteName(tableName);
-                        string sql3 = "";
 
                         XmlNodeList xFields = tb.SelectNodes("fields/field");
                         sql2 += " (";
@@ -293,8 +292,6 @@ namespace Minotor.easyGen.PlugIns.DataSources
 
                             sep = ", ";
                         }
-
-                        sql2 += sql3;
 
                         sql2 += ");";
 
@@ -408,7 +405,7 @@ namespace Minotor.easyGen.PlugIns.DataSources
         {
             string output = "";
 
-            switch (((XmlNode)xNode.Attributes["type"]).Value)
+            switch (xNode.Attributes["type"].Value)
             {
                 case "BOOL":
                     output += " BOOL";
@@ -436,8 +433,8 @@ namespace Minotor.easyGen.PlugIns.DataSources
                     break;
             }
 
-            string size = ((XmlNode)xNode.Attributes["size"]).Value;
-            if (((XmlNode)xNode.Attributes["auto_increment"]).Value != "True" && output.IndexOf("BOOL") < 0 && output.IndexOf("DATETIME") < 0 && output.IndexOf("BLOB") < 0 && output.IndexOf("LONGTEXT") < 0)
+            string size = xNode.Attributes["size"].Value;
+            if (xNode.Attributes["auto_increment"].Value != "True" && output.IndexOf("BOOL") < 0 && output.IndexOf("DATETIME") < 0 && output.IndexOf("BLOB") < 0 && output.IndexOf("LONGTEXT") < 0)
             {
                 if (size.IndexOf(".") > -1 || size.IndexOf(",") > -1)
                 {
@@ -454,19 +451,19 @@ namespace Minotor.easyGen.PlugIns.DataSources
                     }
                 }
             }
-            if (((XmlNode)xNode.Attributes["unique"]).Value == "True")
+            if (xNode.Attributes["unique"].Value == "True")
             {
                 output += " UNIQUE";
             }
-            if (((XmlNode)xNode.Attributes["allow_null"]).Value == "False")
+            if (xNode.Attributes["allow_null"].Value == "False")
             {
                 output += " NOT NULL";
             }
-            if (((XmlNode)xNode.Attributes["auto_increment"]).Value == "True")
+            if (xNode.Attributes["auto_increment"].Value == "True")
             {
                 output += " AUTO_INCREMENT";
             }
-            if (((XmlNode)xNode.Attributes["key"]).Value == "True")
+            if (xNode.Attributes["key"].Value == "True")
             {
                 output = output.Replace("UNIQUE", "");
                 output += " PRIMARY KEY";

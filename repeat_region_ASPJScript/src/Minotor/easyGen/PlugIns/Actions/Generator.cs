@@ -78,9 +78,9 @@ namespace Minotor.easyGen.PlugIns.Actions
                 string serverPlugIn, dllPath;
                 Assembly dll;
 
-                serverPlugIn = ((XmlNode)Preq.ProjectDom).SelectSingleNode("/project/script/server").InnerText;
+                serverPlugIn = Preq.ProjectDom.SelectSingleNode("/project/script/server").InnerText;
                 XmlNode xNode2 = Preq.PlugInsDom.GetElementById(serverPlugIn);
-                dllPath = ((XmlNode)xNode2.Attributes["dll"]).Value;
+                dllPath = xNode2.Attributes["dll"].Value;
                 dll = Assembly.LoadFrom(dllPath);
                 Type clsType = dll.GetType("Minotor.easyGen.PlugIns.Generators.Generator");
                 object tempValObj = Activator.CreateInstance(clsType);
@@ -148,8 +148,7 @@ namespace Minotor.easyGen.PlugIns.Actions
 
                     if (Preq.Testing)
                     {
-                        string dllPath = "";
-                        dllPath = @"D:\Visual Studio Projects\easyGen2\LoadRecordsWizard_ASPJScript\bin\Debug\LoadRecordsWizard_ASPJScript.dll";
+                        string dllPath = @"D:\Visual Studio Projects\easyGen2\LoadRecordsWizard_ASPJScript\bin\Debug\LoadRecordsWizard_ASPJScript.dll";
                         dll = Assembly.LoadFrom(dllPath);
                     }
                     else
@@ -157,9 +156,9 @@ namespace Minotor.easyGen.PlugIns.Actions
                         XmlNode xNode = Preq.PlugInsDom.GetElementById("load_records");
                         if (xNode == null)
                         {
-                            xNode = ((XmlNode)Preq.PlugInsDom).SelectSingleNode("/plugins/actions/action[@name='load_records']");
+                            xNode = Preq.PlugInsDom.SelectSingleNode("/plugins/actions/action[@name='load_records']");
                         }
-                        dll = Assembly.LoadFrom(((XmlNode)xNode.Attributes["dll"]).Value.Replace(".dll", "_ASPJScript.dll"));
+                        dll = Assembly.LoadFrom(xNode.Attributes["dll"].Value.Replace(".dll", "_ASPJScript.dll"));
                     }
 
                     Type clsType = dll.GetType("Minotor.easyGen.PlugIns.Actions.Generator");
@@ -188,7 +187,6 @@ namespace Minotor.easyGen.PlugIns.Actions
                         totals += rm.GetString("total").Replace("{NAME}", xName ).Replace("{VALUE}", xTotal );
                         totalsVars += rm.GetString("decTotal").Replace("{NAME}", xName);
                     }
-                    string calcVars = "";
                     string calcs = "";
                     foreach (XmlNode xNode in inXmlNode.SelectNodes("calculations/calculate"))
                     {
@@ -288,8 +286,7 @@ namespace Minotor.easyGen.PlugIns.Actions
                     output = preCode + code + postCode;
                 }
 
-                System.Text.StringBuilder z2 = new System.Text.StringBuilder().Append(output);
-                return z2;
+                return new System.Text.StringBuilder().Append(output);
             }
         }
 

@@ -49,7 +49,6 @@ namespace Minotor.easyGen.PlugIns.Actions
 		private Syncfusion.Windows.Forms.Tools.NumericUpDownExt numGreaterThan;
 		private System.Windows.Forms.CheckBox chkGreaterThan;
 		private System.Windows.Forms.TextBox txtError;
-		private System.Collections.Hashtable map = new System.Collections.Hashtable();
 		private System.Windows.Forms.CheckBox chkChecked;
 		private System.Windows.Forms.Panel pnlChecked;
 		private System.Windows.Forms.Panel pnlDate;
@@ -1115,7 +1114,7 @@ namespace Minotor.easyGen.PlugIns.Actions
 					pnlNumbers.BringToFront();
 					// The type attribute must be one of any, dec, int or custom; any other value
 					// leaves the radio buttons as they are.
-					switch(((XmlNode)xNode.SelectSingleNode("condition/number").Attributes["type"]).Value)
+					switch(xNode.SelectSingleNode("condition/number").Attributes["type"].Value)
 					{
 						case "any":
 							rdoAnyNumber.Checked = true;
