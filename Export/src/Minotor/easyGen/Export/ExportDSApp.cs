@@ -136,7 +136,7 @@ namespace Minotor.easyGen.Export
 			// added to the length.
 			string dsPath = connection.Substring(connection.IndexOf(":\\")-1, dsLength +1);
 			// dsFile keeps its leading backslash, so DSfolder + dsFile gives a full path, and the
-			// Replace on line 172 strips it for the mapped name.
+			// Replace in mapPath below strips it for the mapped name.
 			string dsFile = dsPath.Substring(dsPath.LastIndexOf("\\"), dsPath.Length - dsPath.LastIndexOf("\\"));
 
 			if(ExportLinked)
@@ -173,13 +173,13 @@ namespace Minotor.easyGen.Export
 				
 
 				// The resource name and the "mapPath" key must exist in the plug-in assembly; a
-				// null string there makes the Replace on line 172 throw outside any try.
+				// null string there makes the Replace below throw outside any try.
 				ResourceManager rm = new ResourceManager("Minotor.easyGen.PlugIns.code", Assembly.LoadFrom(dll));
 								
 				string mapPath = rm.GetString("mapPath").Replace("{FILE}", "ds/" + dsFile.Replace("\\", ""));
 
 
-				string line;
+				string content;
 				StreamReader sr;
 				StreamWriter sw;
 			
@@ -194,15 +194,15 @@ namespace Minotor.easyGen.Export
 						label2.Text = "Updating " + Path.GetFileName(FilePath);
 
 						sr = new StreamReader(FilePath);
-						line = sr.ReadToEnd();
+						content = sr.ReadToEnd();
 						sr.Close();
 						
 						// Only exact matches of the path as written in the connection string are
 						// rewritten.
-						line = line.Replace(dsPath,mapPath);
+						content = content.Replace(dsPath,mapPath);
 					
 						sw = new StreamWriter(FilePath,false);
-						sw.Write(line);
+						sw.Write(content);
 						sw.Close();
 					}
 					catch(Exception e)

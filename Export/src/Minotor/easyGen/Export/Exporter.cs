@@ -79,8 +79,8 @@ namespace Minotor.easyGen.Export
 
 			this.datasourcedll = new ArrayList();
 			string lds, lds_local, lds_path, lds_file;
-			XmlDocument doc1 = new XmlDocument();
-			XmlDocument doc2 = new XmlDocument();
+			XmlDocument localDoc = new XmlDocument();
+			XmlDocument liveDoc = new XmlDocument();
 			string[] conn;
 
 			// Each mapping pairs a local data source with a live one. The stored entry is the
@@ -90,11 +90,11 @@ namespace Minotor.easyGen.Export
 				try {
 					lds = map.SelectSingleNode("local").InnerText;
 					lds_file = Preq.ProjectDom.SelectSingleNode("/project/datasources/datasource[@dsid='" + lds + "']").InnerText;
-					doc1.Load(lds_file);
-					lds_local = doc1.SelectSingleNode("/datasource/name").InnerText;
+					localDoc.Load(lds_file);
+					lds_local = localDoc.SelectSingleNode("/datasource/name").InnerText;
 					lds = map.SelectSingleNode("live").InnerText;
-					doc2.Load(Preq.ProjectDom.SelectSingleNode("/project/datasources/datasource[@dsid='" + lds + "']").InnerText);
-					node = doc2.SelectSingleNode("/datasource/connection");
+					liveDoc.Load(Preq.ProjectDom.SelectSingleNode("/project/datasources/datasource[@dsid='" + lds + "']").InnerText);
+					node = liveDoc.SelectSingleNode("/datasource/connection");
 					lds = node.Attributes["plugin"].Value;
 					lds_path = node.InnerText;
 					if ((node = Preq.PlugInsDom.GetElementById(lds)) == null) {
@@ -1093,24 +1093,24 @@ namespace Minotor.easyGen.Export
 					message = "Connecting...";
 					this.m_form.Invoke(this.m_form.m_DelegateAddString, new object[] { message, Brushes.DarkBlue });
 
-					DevPower.Net.Ftp dwFtp = new DevPower.Net.Ftp();
+					DevPower.Net.Ftp ftp = new DevPower.Net.Ftp();
 					try {
 
-						dwFtp.ConnectTimeOutMS = 15000;
-						dwFtp.Connect(server, username, password, port, passive);
+						ftp.ConnectTimeOutMS = 15000;
+						ftp.Connect(server, username, password, port, passive);
 
 						message = "Success!";
 						this.m_form.Invoke(this.m_form.m_DelegateAddString, new object[] { message, Brushes.DarkBlue });
 
 						message = "Changing directory '" + distant_path + "'.";
 						this.m_form.Invoke(this.m_form.m_DelegateAddString, new object[] { message, Brushes.DarkBlue });
-						dwFtp.CD = distant_path;
+						ftp.CD = distant_path;
 						// The change is checked by comparing lower-cased paths that both end in a
 						// slash. The path the server reports must end with the requested path, so
 						// a relative request such as site/ matches a current path such as
 						// /www/site/ but not one such as /other/.
 						string distantPathChange = distant_path.ToLower();
-						string distantPathHome = dwFtp.CD;
+						string distantPathHome = ftp.CD;
 						string distantPathCurrent = distantPathHome.ToLower();
 						if (!distantPathChange.EndsWith("/")) {
 							distantPathChange = distantPathChange + "/";
@@ -1123,7 +1123,7 @@ namespace Minotor.easyGen.Export
 						}
 						// The remote folder is listed only once. A subfolder is created only when
 						// it is not already there, and names are compared case-sensitively.
-						ArrayList distFolders = dwFtp.List();
+						ArrayList distFolders = ftp.List();
 						ArrayList distFoldersArray = new ArrayList();
 						foreach (DevPower.Net.Ftp.ListItem dirFolder in distFolders) {
 							if (dirFolder.ItemType.ToString() == "Folder") {
@@ -1142,24 +1142,24 @@ namespace Minotor.easyGen.Export
 									if (!distFoldersArray.Contains(subFolder)) {
 										message = "Creating directory '" + (subFolder) + "'.";
 										this.m_form.Invoke(this.m_form.m_DelegateAddString, new object[] { message, Brushes.DarkBlue });
-										dwFtp.MkDir(subFolder);
+										ftp.MkDir(subFolder);
 									}
 									message = "Changing directory '" + (subFolder) + "'.";
 									this.m_form.Invoke(this.m_form.m_DelegateAddString, new object[] { message, Brushes.DarkBlue });
 									// Each subfolder is entered and then left with .. after its
 									// files, or for the distant path when one fails, so every
 									// folder is uploaded relative to the distant path.
-									dwFtp.CD = subFolder;
+									ftp.CD = subFolder;
 								}
 								foreach (string file in Directory.GetFiles(folder)) {
 									string fileName = "\\" + Path.GetFileName(file);
 									message = "Uploading file '" + fileName.Replace("\\", "") + "'.";
 									this.m_form.Invoke(this.m_form.m_DelegateAddString, new object[] { message, Brushes.Black });
-									dwFtp.PutFile(file);
+									ftp.PutFile(file);
 									this.m_form.Invoke(this.m_form.m_DelegateProgressIncrease, null);
 								}
 								if (folder != sourceFolder) {
-									dwFtp.CD = "..";
+									ftp.CD = "..";
 								}
 
 							} catch (Exception ex) {
@@ -1169,7 +1169,7 @@ namespace Minotor.easyGen.Export
 								this.m_form.Invoke(this.m_form.m_DelegateAddString, new object[] { message, Brushes.Red });
 								this.LogError(ex, "Upload files error");
 								this.errors = true;
-								dwFtp.CD = distantPathHome;
+								ftp.CD = distantPathHome;
 							}
 						}
 
@@ -1180,7 +1180,7 @@ namespace Minotor.easyGen.Export
 								// The server is asked to make ds writable for everyone, with the
 								// setgid bit set, using a SITE command. Not every server supports
 								// it.
-								dwFtp.SendCommand("SITE CHMOD 2777 ds");
+								ftp.SendCommand("SITE CHMOD 2777 ds");
 								message = "IMPORTANT: Don't forget to ensure the database is has the required permissions before running your web application!";
 								this.m_form.Invoke(this.m_form.m_DelegateAddString, new object[] { message, Brushes.Green });
 							} catch (Exception ex) {
@@ -1196,7 +1196,7 @@ namespace Minotor.easyGen.Export
 
 						message = "Disconnecting...";
 						this.m_form.Invoke(this.m_form.m_DelegateAddString, new object[] { message, Brushes.DarkBlue });
-						dwFtp.Disconnect();
+						ftp.Disconnect();
 
 						message = "Done!";
 						this.m_form.Invoke(this.m_form.m_DelegateAddString, new object[] { message, Brushes.DarkBlue });
@@ -1207,7 +1207,7 @@ namespace Minotor.easyGen.Export
 						this.m_form.Invoke(this.m_form.m_DelegateAddString, new object[] { message, Brushes.Red });
 						this.LogError(ex, "Server communication error");
 						this.errors = true;
-						dwFtp.Disconnect();
+						ftp.Disconnect();
 					}
 				}
 

@@ -360,8 +360,8 @@ namespace Minotor.easyGen.Export
 				MessageBox.Show("Are you sure you want to remove the export location '" + grid1[grid1.FocusCell.Row,0].Value.ToString() + "' from the current project?", "Remove Export Location", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
 			if (dr == DialogResult.Yes)
 			{
-				XmlNode userNode = Preq.ProjectDom.SelectSingleNode(@"/project/exports/export[@exid='" + grid1.FocusCell.Tag.ToString() + "']");
-				userNode.ParentNode.RemoveChild(userNode);
+				XmlNode exportNode = Preq.ProjectDom.SelectSingleNode(@"/project/exports/export[@exid='" + grid1.FocusCell.Tag.ToString() + "']");
+				exportNode.ParentNode.RemoveChild(exportNode);
 				// If the removed export was the default and others remain, the first remaining
 				// export becomes the default. If none remain, the default text is left unchanged.
 				if ((Preq.ProjectDom.SelectSingleNode(@"/project/exports/export") != null)

@@ -107,19 +107,19 @@ namespace Minotor.easyGen.PlugIns.DataSources
                         bool allowNull = dr2["Null"].ToString() == "YES";
 
                         quote = (dr2["Field"].ToString().IndexOf("'") > -1) ? "\"" : "'";
-                        XmlElement ex = (XmlElement)xTable.SelectSingleNode("fields/field[.=" + quote + dr2["Field"].ToString() + quote + "]");
-                        if (ex != null)
+                        XmlElement xExisting = (XmlElement)xTable.SelectSingleNode("fields/field[.=" + quote + dr2["Field"].ToString() + quote + "]");
+                        if (xExisting != null)
                         {
                             //Make sure that the table isn't completely new
                             isNew = false;
 
                             //just update properties that might have changed
-                            ex.SetAttribute("type", GetEGType(type));
-                            ex.SetAttribute("size", size);
-                            ex.SetAttribute("auto_increment", auto.ToString());
-                            ex.SetAttribute("unique", unique.ToString());
-                            ex.SetAttribute("allow_null", allowNull.ToString());
-                            ex.SetAttribute("key", key.ToString());
+                            xExisting.SetAttribute("type", GetEGType(type));
+                            xExisting.SetAttribute("size", size);
+                            xExisting.SetAttribute("auto_increment", auto.ToString());
+                            xExisting.SetAttribute("unique", unique.ToString());
+                            xExisting.SetAttribute("allow_null", allowNull.ToString());
+                            xExisting.SetAttribute("key", key.ToString());
                         }
                         else
                         {

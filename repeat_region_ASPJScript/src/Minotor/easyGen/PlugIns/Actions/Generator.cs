@@ -79,16 +79,16 @@ namespace Minotor.easyGen.PlugIns.Actions
                 Assembly dll;
 
                 serverPlugIn = Preq.ProjectDom.SelectSingleNode("/project/script/server").InnerText;
-                XmlNode xNode2 = Preq.PlugInsDom.GetElementById(serverPlugIn);
-                dllPath = xNode2.Attributes["dll"].Value;
+                XmlNode serverNode = Preq.PlugInsDom.GetElementById(serverPlugIn);
+                dllPath = serverNode.Attributes["dll"].Value;
                 dll = Assembly.LoadFrom(dllPath);
                 Type clsType = dll.GetType("Minotor.easyGen.PlugIns.Generators.Generator");
-                object tempValObj = Activator.CreateInstance(clsType);
+                object generator = Activator.CreateInstance(clsType);
 
                 oParams[0] = page;
                 oParams[1] = xNode.FirstChild;
                 oParams[2] = new System.Text.StringBuilder();
-                object returnObj = clsType.InvokeMember("GenSource", BindingFlags.InvokeMethod, null, tempValObj, oParams);
+                object returnObj = clsType.InvokeMember("GenSource", BindingFlags.InvokeMethod, null, generator, oParams);
 
                 return returnObj.ToString();
             }
@@ -110,12 +110,12 @@ namespace Minotor.easyGen.PlugIns.Actions
             {
                 if (inXmlNode.SelectSingleNode("output") != null)
                 {
-                    string x = inXmlNode.SelectSingleNode("output").InnerText;
+                    string outputName = inXmlNode.SelectSingleNode("output").InnerText;
                     // Names are normalised by dropping colons, spaces and dots and lowercasing;
                     // this must match the normalising used for totals and calculations so
                     // generated identifiers line up.
-                    x = x.Replace(":", "").Replace(" ", "").Replace(".", "").ToLower();
-                    source.Append(x);
+                    outputName = outputName.Replace(":", "").Replace(" ", "").Replace(".", "").ToLower();
+                    source.Append(outputName);
                     return source;
                 }
 
@@ -162,9 +162,9 @@ namespace Minotor.easyGen.PlugIns.Actions
                     }
 
                     Type clsType = dll.GetType("Minotor.easyGen.PlugIns.Actions.Generator");
-                    object tempValObj = Activator.CreateInstance(clsType);
+                    object generator = Activator.CreateInstance(clsType);
 
-                    object returnObj = clsType.InvokeMember("Loop", BindingFlags.InvokeMethod, null, tempValObj, oParams);
+                    object returnObj = clsType.InvokeMember("Loop", BindingFlags.InvokeMethod, null, generator, oParams);
                     output = returnObj.ToString();
                     string tablePointer = inXmlNode.SelectSingleNode("pointer").InnerText;
 
@@ -265,8 +265,8 @@ namespace Minotor.easyGen.PlugIns.Actions
                         if (x > -1)
                         {
                             y = code.ToLower().IndexOf(">", x);
-                            string z = code.Substring(x, y + 1 - x);
-                            code = code.Replace(z, rm.GetString("tr"));
+                            string rowTag = code.Substring(x, y + 1 - x);
+                            code = code.Replace(rowTag, rm.GetString("tr"));
                         }
                     }
 

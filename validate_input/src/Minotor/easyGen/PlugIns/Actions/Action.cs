@@ -696,7 +696,7 @@ namespace Minotor.easyGen.PlugIns.Actions
             // This is the flags string stored as the first item of the tree node's Tag. The break
             // below means "checkforparent" is added at most once, however many comparisons
             // qualify.
-            string faysafe = "noinsert{descendant::validate_input/error}";
+            string flags = "noinsert{descendant::validate_input/error}";
             foreach( XmlNode xn in inXmlNode.SelectNodes("validation/validate"))
             {
                 // If checked against a form fieldname we need to place it after the form
@@ -713,12 +713,12 @@ namespace Minotor.easyGen.PlugIns.Actions
                         sourceType != "SESSION"  &&
                         sourceType != "COOKIE")
                     {
-                        faysafe += "checkforparent";
+                        flags += "checkforparent";
                         break;
                     }
                 }
             }
-            tn.Tag = new object[]{ faysafe, inXmlNode};
+            tn.Tag = new object[]{ flags, inXmlNode};
             XmlNode trueNode = inXmlNode.SelectSingleNode("true");
             if (trueNode != null)
             {
@@ -863,7 +863,7 @@ namespace Minotor.easyGen.PlugIns.Actions
             string formMethod = null;
             string inputType;
             string[] inputInfo;
-            Hashtable hashtable1 = new Hashtable();
+            Hashtable fields = new Hashtable();
             Minotor.easyGen.HTML_Parser.ParseHTML parser = new Minotor.easyGen.HTML_Parser.ParseHTML();
             System.IO.StreamReader sr = new System.IO.StreamReader(filename);
             parser.Source = sr.ReadToEnd();
@@ -902,9 +902,9 @@ namespace Minotor.easyGen.PlugIns.Actions
                                     inputType = attrList["type"].Value;
                                 }
                                 inputInfo = new string[]{inputType, formMethod};
-                                if (!hashtable1.ContainsKey(attrList["name"].Value)) 
+                                if (!fields.ContainsKey(attrList["name"].Value)) 
                                 {
-                                    hashtable1.Add(attrList["name"].Value, inputInfo);
+                                    fields.Add(attrList["name"].Value, inputInfo);
                                 }
                             }
                         }
@@ -912,7 +912,7 @@ namespace Minotor.easyGen.PlugIns.Actions
                 }
             }
             this.Cursor = Cursors.Arrow;
-            return hashtable1;
+            return fields;
 
         }
                 

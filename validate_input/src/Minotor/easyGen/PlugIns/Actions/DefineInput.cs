@@ -1391,38 +1391,38 @@ namespace Minotor.easyGen.PlugIns.Actions
 
 		/// <summary>
 		/// Loads the selected data source file into dom, which GetFields later reads, and lists its
-		/// table names in c.
+		/// table names in tables.
 		/// </summary>
-		private void GetTables(ComboBox c)
+		private void GetTables(ComboBox tables)
 		{
 			// Get all the tables from this data source into cboTable
 			dom.Load(Preq.ProjectDom.SelectSingleNode("/project/datasources/datasource[@dsid='" + databases[cboDataSource.Text].ToString() + "']").InnerText);
-			c.Items.Clear();
+			tables.Items.Clear();
 			foreach(XmlNode xnode in dom.SelectNodes("/datasource/tables/table/name"))
 			{
-				c.Items.Add(xnode.InnerText);
+				tables.Items.Add(xnode.InnerText);
 			}
-			if(c.Items.Count > 0)
+			if(tables.Items.Count > 0)
 			{
-				c.SelectedIndex = 0;
+				tables.SelectedIndex = 0;
 			}
 		}
 
 		/// <summary>
-		/// Lists the fields of the table named in c from dom, so GetTables must have loaded dom
-		/// first.
+		/// Lists in fields the fields of the table named in tables, read from dom, so GetTables
+		/// must have loaded dom first.
 		/// </summary>
-		private void GetFields(ComboBox c, ComboBox l)
+		private void GetFields(ComboBox tables, ComboBox fields)
 		{
 			// Get all the fields from this table into cboField
-			l.Items.Clear();
-			foreach(XmlNode xnode in dom.SelectNodes("/datasource/tables/table[name='" + c.Text + "']/fields/field"))
+			fields.Items.Clear();
+			foreach(XmlNode xnode in dom.SelectNodes("/datasource/tables/table[name='" + tables.Text + "']/fields/field"))
 			{
-				l.Items.Add(xnode.InnerText);
+				fields.Items.Add(xnode.InnerText);
 			}
-			if(l.Items.Count > 0)
+			if(fields.Items.Count > 0)
 			{
-				l.SelectedIndex = 0;
+				fields.SelectedIndex = 0;
 			}
 		}
 

@@ -64,10 +64,10 @@ namespace Minotor.easyGen.PlugIns.Actions
 					if (dSDataMap == null) {
 						throw new Exception("Data source required by load records wizard is not mapped to a live data source.");
 					}
-					string colect = dSDataMap.SelectSingleNode("live").InnerText;
+					string liveId = dSDataMap.SelectSingleNode("live").InnerText;
 					// The datasource element's text is a file path or URI given to
 					// XmlDocument.Load, not inline XML.
-					connectionDom.Load(Preq.ProjectDom.SelectSingleNode("/project/datasources/datasource[@dsid = '" + colect + "']").InnerText);
+					connectionDom.Load(Preq.ProjectDom.SelectSingleNode("/project/datasources/datasource[@dsid = '" + liveId + "']").InnerText);
 
 					XmlNode connection = connectionDom.SelectSingleNode("/datasource/connection");
 
@@ -233,7 +233,7 @@ namespace Minotor.easyGen.PlugIns.Actions
 					}
 					string lessOrEquals = "";
 					string greaterOrEquals = "";
-					string orStatment = "";
+					string orStatement = "";
 					if (subInXmlNode.SelectSingleNode("condition/less") != null) {
 						lessOrEquals = resourceMgr.GetString("numRange");
 						lessOrEquals = lessOrEquals.Replace("{DIR}", "<").Replace("{VALUE}", subInXmlNode.SelectSingleNode("condition/less").InnerText);
@@ -243,18 +243,18 @@ namespace Minotor.easyGen.PlugIns.Actions
 						greaterOrEquals = greaterOrEquals.Replace("{DIR}", ">").Replace("{VALUE}", subInXmlNode.SelectSingleNode("condition/greater").InnerText);
 					}
 					if (greaterOrEquals != string.Empty || lessOrEquals != string.Empty) {
-						orStatment = resourceMgr.GetString("numValueRange");
-						orStatment = orStatment.Replace("{LESS}", lessOrEquals);
-						orStatment = orStatment.Replace("{GREATER}", greaterOrEquals);
+						orStatement = resourceMgr.GetString("numValueRange");
+						orStatement = orStatement.Replace("{LESS}", lessOrEquals);
+						orStatement = orStatement.Replace("{GREATER}", greaterOrEquals);
 						// " && " goes in only when both bounds exist; with one bound {AND} is
 						// removed.
 						if (greaterOrEquals != string.Empty && lessOrEquals != string.Empty) {
-							orStatment = orStatment.Replace("{AND}", " && ");
+							orStatement = orStatement.Replace("{AND}", " && ");
 						} else {
-							orStatment = orStatment.Replace("{AND}", "");
+							orStatement = orStatement.Replace("{AND}", "");
 						}
 					}
-					temp = temp.Replace("{PATTERN}", patternNum).Replace("{OR}", orStatment);
+					temp = temp.Replace("{PATTERN}", patternNum).Replace("{OR}", orStatement);
 					break;
 				case "a date":
 					string pattern = subInXmlNode.SelectSingleNode("condition/format").InnerText;
@@ -267,25 +267,25 @@ namespace Minotor.easyGen.PlugIns.Actions
 					// Only the first and last letters are read, and the middle part is whatever
 					// remains. For "dd/mm/yyyy" that is day, month, year, with "/" as the
 					// separator.
-					string frst = pattern.Substring(0,1);
+					string first = pattern.Substring(0,1);
 					string last = pattern.Substring(pattern.Length-1,1);
 					string mid = "";
-					if (frst == "d"){frst = "$eg_day";}
-					if (frst == "m"){frst = "$eg_month";}
-					if (frst == "y"){frst = "$eg_year";}
+					if (first == "d"){first = "$eg_day";}
+					if (first == "m"){first = "$eg_month";}
+					if (first == "y"){first = "$eg_year";}
 					if (last == "d"){
 						last = "$eg_day";
-						if (frst == "$eg_month") mid = "$eg_year";
+						if (first == "$eg_month") mid = "$eg_year";
 						else mid = "$eg_month";
 					}
 					if (last == "m"){
 						last = "$eg_month";
-						if (frst == "$eg_day") mid = "$eg_year";
+						if (first == "$eg_day") mid = "$eg_year";
 						else mid = "$eg_day";
 					}
 					if (last == "y"){
 						last = "$eg_year";
-						if (frst == "$eg_month") mid = "$eg_day";
+						if (first == "$eg_month") mid = "$eg_day";
 						else mid = "$eg_month";
 					}
 					
@@ -309,7 +309,7 @@ namespace Minotor.easyGen.PlugIns.Actions
 					temp = resourceMgr.GetString("checkDate");
 
 					temp = temp.Replace("{PATTERN}", pattern);
-					temp = temp.Replace("{FIRST}", frst);
+					temp = temp.Replace("{FIRST}", first);
 					temp = temp.Replace("{MIDDLE}", mid);
 					temp = temp.Replace("{LAST}", last);
 					temp = temp.Replace("{SEPERATOR}", sep);
@@ -426,8 +426,8 @@ namespace Minotor.easyGen.PlugIns.Actions
 				source.Append(ifClause);
 
 				if (actionTrue != null) {
-					XmlNodeList label = inXmlNode.SelectSingleNode("true").ChildNodes;
-					foreach(XmlNode subAction in label) {
+					XmlNodeList trueActions = inXmlNode.SelectSingleNode("true").ChildNodes;
+					foreach(XmlNode subAction in trueActions) {
 						if (subAction != null && subAction.HasChildNodes) {
 							source = AddAction(page, subAction, source);
 						}
@@ -440,8 +440,8 @@ namespace Minotor.easyGen.PlugIns.Actions
 					source.Append(resourceMgr.GetString("else"));
 				}
 				if (actionFalse != null) {
-					XmlNodeList subLabel = inXmlNode.SelectSingleNode("false").ChildNodes;
-					foreach(XmlNode subAction in subLabel) {
+					XmlNodeList falseActions = inXmlNode.SelectSingleNode("false").ChildNodes;
+					foreach(XmlNode subAction in falseActions) {
 						if (subAction != null && subAction.HasChildNodes) {
 							source = AddAction(page, subAction, source);
 						}
@@ -493,8 +493,8 @@ namespace Minotor.easyGen.PlugIns.Actions
 						// Unlike Generate, an unmapped data source is not checked here, so it
 						// fails with a null reference.
 						XmlNode dSDataMap = export.SelectSingleNode("data_maps/map[local = '" + dataSource + "']");
-						string colect = dSDataMap.SelectSingleNode("live").InnerText;
-						connectionDom.Load(Preq.ProjectDom.SelectSingleNode("/project/datasources/datasource[@dsid = '" + colect + "']").InnerText);
+						string liveId = dSDataMap.SelectSingleNode("live").InnerText;
+						connectionDom.Load(Preq.ProjectDom.SelectSingleNode("/project/datasources/datasource[@dsid = '" + liveId + "']").InnerText);
 
 						XmlNode connection = connectionDom.SelectSingleNode("/datasource/connection");
 
@@ -542,16 +542,16 @@ namespace Minotor.easyGen.PlugIns.Actions
 			ResourceManager resourceMgr = new ResourceManager("Minotor.easyGen.PlugIns.code", assembly);
 
 			if (actionTrue != null) {
-				XmlNodeList label = inXmlNode.SelectSingleNode("true").ChildNodes;
-				foreach(XmlNode subAction in label) {
+				XmlNodeList trueActions = inXmlNode.SelectSingleNode("true").ChildNodes;
+				foreach(XmlNode subAction in trueActions) {
 					if (subAction != null && subAction.HasChildNodes) {
 						source = TidyAction(page, subAction, source);
 					}
 				}
 			}
 			if (actionFalse != null) {
-				XmlNodeList subLabel = inXmlNode.SelectSingleNode("false").ChildNodes;
-				foreach(XmlNode subAction in subLabel) {
+				XmlNodeList falseActions = inXmlNode.SelectSingleNode("false").ChildNodes;
+				foreach(XmlNode subAction in falseActions) {
 					if (subAction != null && subAction.HasChildNodes) {
 						source = TidyAction(page, subAction, source);
 					}
@@ -595,15 +595,15 @@ namespace Minotor.easyGen.PlugIns.Actions
 				generatorNode = Preq.PlugInsDom.SelectSingleNode("/plugins/generators/generator[@name='" + serverId + "']");
 			}
 
-			Assembly lazyAssembly = Assembly.LoadFrom(generatorNode.Attributes["dll"].Value);
-			Type lazyType = lazyAssembly.GetType("Minotor.easyGen.PlugIns.Generators.Generator");
-			object lazyInstance = Activator.CreateInstance(lazyType);
-			object[] lazyParams = new object[3];
-			lazyParams[0] = page;
-			lazyParams[1] = inXmlNode;
-			lazyParams[2] = source;
-			object lazy = lazyType.InvokeMember("GenSource", BindingFlags.InvokeMethod, null, lazyInstance, lazyParams);
-			return (StringBuilder) lazy;
+			Assembly generatorAssembly = Assembly.LoadFrom(generatorNode.Attributes["dll"].Value);
+			Type generatorType = generatorAssembly.GetType("Minotor.easyGen.PlugIns.Generators.Generator");
+			object generatorInstance = Activator.CreateInstance(generatorType);
+			object[] generatorParams = new object[3];
+			generatorParams[0] = page;
+			generatorParams[1] = inXmlNode;
+			generatorParams[2] = source;
+			object result = generatorType.InvokeMember("GenSource", BindingFlags.InvokeMethod, null, generatorInstance, generatorParams);
+			return (StringBuilder) result;
 		}
 		/// <summary>
 		/// Same lookup as AddAction, but calls GenTidySource to get the action's closing code.
@@ -617,15 +617,15 @@ namespace Minotor.easyGen.PlugIns.Actions
 				generatorNode = Preq.PlugInsDom.SelectSingleNode("/plugins/generators/generator[@name='" + serverId + "']");
 			}
 
-			Assembly lazyAssembly = Assembly.LoadFrom(generatorNode.Attributes["dll"].Value);
-			Type lazyType = lazyAssembly.GetType("Minotor.easyGen.PlugIns.Generators.Generator");
-			object lazyInstance = Activator.CreateInstance(lazyType);
-			object[] lazyParams = new object[3];
-			lazyParams[0] = page;
-			lazyParams[1] = inXmlNode;
-			lazyParams[2] = source;
-			object lazy = lazyType.InvokeMember("GenTidySource", BindingFlags.InvokeMethod, null, lazyInstance, lazyParams);
-			return (StringBuilder) lazy;
+			Assembly generatorAssembly = Assembly.LoadFrom(generatorNode.Attributes["dll"].Value);
+			Type generatorType = generatorAssembly.GetType("Minotor.easyGen.PlugIns.Generators.Generator");
+			object generatorInstance = Activator.CreateInstance(generatorType);
+			object[] generatorParams = new object[3];
+			generatorParams[0] = page;
+			generatorParams[1] = inXmlNode;
+			generatorParams[2] = source;
+			object result = generatorType.InvokeMember("GenTidySource", BindingFlags.InvokeMethod, null, generatorInstance, generatorParams);
+			return (StringBuilder) result;
 		}
 		#endregion
 	}
