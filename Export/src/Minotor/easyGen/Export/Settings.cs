@@ -4,7 +4,6 @@ using System.Collections;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Xml;
-using Preq = Minotor.Preq;
 using Vali = Minotor.Validation.ValidationClass;
 using Minotor.easyGen.DataSources;
 using Syncfusion;
